@@ -307,7 +307,7 @@ public abstract class ActivityController : IActivityController
 	{
 		// 更新活动状态机内的UserModel（主要给更新Free Map活动状态用）
 		// 放在大地图的入口执行
-		if (Singleton<GameManager>.Instance.User.CurrentMap == MapType.FreeMap || Singleton<GameManager>.Instance.User.CurrentMap == MapType.Island)
+		if (Singleton<GameManager>.Instance.User.CurrentMap == MapType.House || Singleton<GameManager>.Instance.User.CurrentMap == MapType.Island)
 		{
 			UpdateStatus();
 		}

@@ -1,5 +1,6 @@
 using System;
 using MTUnity;
+using MTUnity.UI;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using CinemaDirector;
 using MTUnity.Utils;
-using Facebook.Unity;
 
 public class BalloonActivityController : ActivityController {
     public const string MAIN_UI_PREFAB = "Assets/Art/AbResources/Activity/DailyEventBalloon/MapUIBalloonBox.prefab";

@@ -1,5 +1,4 @@
 using Spine.Unity;
-using Tayr;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using Tayr;
 using UnityEngine;
 using UnityEngine.UI;
 

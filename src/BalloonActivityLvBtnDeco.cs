@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tayr;
 
 /// <summary>
 /// Level-button decoration for the balloon event. Instance is assigned before base.Awake runs and

@@ -1,4 +1,3 @@
-using Tayr;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using MTUnity;
 using MTUnity.Utils;
-using MTUnity.Assets;
 using CinemaDirector;
 using Spine.Unity;
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Spine.Unity;
 using Spine;
+using MTUnity.UI;
 
 /// <summary>
 /// Map icon showing progress toward the next 5-duck energy award.

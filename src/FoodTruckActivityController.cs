@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using QuabeRex;
-using QuabeRex.Utils;
+using MTUnity;
+using MTUnity.Utils;
 using CinemaDirector;
 
 /// <summary>
@@ -120,7 +120,7 @@ public class FoodTruckActivityController : ActivityController
 		return _userModel;
 	}
 
-	public override void SetUserModelData (QuabeRex.Utils.MTJSONObject data, long serverTime)
+	public override void SetUserModelData (MTUnity.Utils.MTJSONObject data, long serverTime)
 	{
 		base.SetUserModelData (data, serverTime);
 		if (!_userModel.isClosed) {
@@ -162,8 +162,8 @@ public class FoodTruckActivityController : ActivityController
 
 		if (_userModel.foodCount == 2) {
 			List<SystemAwardItem> trackRewards = new List<SystemAwardItem>();
-			int min = (int)StartPropType.Color;
-			int max = (int)StartPropType.Wrapped;
+			int min = (int)StartPropType.Stripe;
+			int max = (int)StartPropType.ColorBomb;
 			// Random.Range(int, int) excludes its upper bound, so the +1 lets Wrapped be drawn.
 			// Every value from Color to Wrapped is a candidate.
 			StartPropType randomStartPropType = (StartPropType)Random.Range (min, max + 1);
@@ -177,8 +177,8 @@ public class FoodTruckActivityController : ActivityController
 			Tracker.Instance.TrackGetIceRewards(GetConfig().Id, 2, trackRewards);
 		} else if (_userModel.foodCount == 9) {
 			List<SystemAwardItem> trackRewards = new List<SystemAwardItem>();
-			int min = (int)StartPropType.Color;
-			int max = (int)StartPropType.Wrapped;
+			int min = (int)StartPropType.Stripe;
+			int max = (int)StartPropType.ColorBomb;
 			for (int i = min; i <= max; i++) {
 				StartPropType tempStartPropType = (StartPropType)i;
 				trackRewards.Add(AddStartProp (tempStartPropType, 1));
@@ -189,8 +189,8 @@ public class FoodTruckActivityController : ActivityController
 		} else if (_userModel.foodCount == MAX_FOOD_COUNT) {
 			List<SystemAwardItem> trackRewards = new List<SystemAwardItem>();
 			trackRewards.Add(AddGold(500));
-			int min = (int)StartPropType.Color;
-			int max = (int)StartPropType.Wrapped;
+			int min = (int)StartPropType.Stripe;
+			int max = (int)StartPropType.ColorBomb;
 			for (int i = min; i <= max; i++) {
 				StartPropType tempStartPropType = (StartPropType)i;
 				trackRewards.Add(AddStartProp (tempStartPropType, 1));

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using QuabeRex;
-using QuabeRex.Utils;
+using MTUnity;
+using MTUnity.Utils;
 using CinemaDirector;
 
 /// <summary>

@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
-using QuabeRex;
-using QuabeRex.Actions;
+using MTUnity;
+using MTUnity.Actions;
 using CinemaDirector;
-using QuabeRex.Utils;
+using MTUnity.Utils;
 
 /// <summary>
 /// This is the level-end ice-cream panel. It reads foodCount after AddFood has run, so CurStep

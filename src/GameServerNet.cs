@@ -1,6 +1,5 @@
 using MTUnity.Utils;
 using System;
-using UnityEngine.Networking;
 
 #region GameServerRequestBaseItem
 [Serializable]

@@ -245,7 +245,7 @@ public class IcecreamCar : MonoBehaviour
     public void RefreshCustomer(int _count)
     {
         // Outside the normal map no customers are placed, but a count of 0 still clears the queue.
-        if (GameManager.Instance.User.CurrentMap != MapType.normal && _count > 0)
+        if (GameManager.Instance.User.CurrentMap != MapType.House && _count > 0)
         {
             return;
         }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using MTUnity;
+using MTUnity.UI;
 using UnityEngine.UI;
 using Spine.Unity;
 

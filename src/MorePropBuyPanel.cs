@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MTUnity.Patterns.Singletons;
 using MTUnity;
 using MTUnity.Utils;
 

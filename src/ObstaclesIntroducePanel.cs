@@ -1,4 +1,3 @@
-using MTUnity.Patterns.Singletons;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;

@@ -179,7 +179,7 @@ public class PromotionAmazonGift : IPromotion
     private bool CheckToAutoPopup(PromotionCheckPoint checkPoint)
     {
         // If can show and is main map
-        if (CanShow && checkPoint == PromotionCheckPoint.MainMap)
+        if (CanShow && checkPoint == PromotionCheckPoint.MapScene)
         {
             // Check last date first
             string lastDate = PlayerPrefs.GetString(DATA_KEY_LAST_AUTO_POPUP_DATE);

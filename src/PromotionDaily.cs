@@ -134,7 +134,7 @@ public class PromotionDaily : IPromotion
     public PromotionCheckResult CheckToOpen(PromotionCheckPoint checkPoint)
     {
         // If check point is not main map or diamond shop, return closed.
-        if (checkPoint != PromotionCheckPoint.MainMap && checkPoint != PromotionCheckPoint.DiamondShop)
+        if (checkPoint != PromotionCheckPoint.MapScene && checkPoint != PromotionCheckPoint.DiamondShop)
         {
             // Only the main map and the diamond shop may start or show a gift.
             return new PromotionCheckResult(false, false);
@@ -223,7 +223,7 @@ public class PromotionDaily : IPromotion
         // Check to display gift box
         bool autoPop = false;
         // Auto popup only for a gift started in this check, on the main map, with assets ready.
-        if (CanShow && justOpen && checkPoint == PromotionCheckPoint.MainMap)
+        if (CanShow && justOpen && checkPoint == PromotionCheckPoint.MapScene)
         {
             autoPop = PopupPanelManager.Current.ShowSaleGiftBoxUI(CurrentGift, "AutoPop", true);
         }
@@ -416,7 +416,7 @@ public class PromotionDaily : IPromotion
         }
 
         // Only Default data is read. A missing or non-dictionary gift entry clears that field.
-        if (type == UserDataDeserializeType.Default)
+        if (type == UserDataDeserializeType.Local)
         {
             _nextGiftTime = curJson.GetLong("DiamondGift_NextGiftTime");
             _costCoins = curJson.GetInt("DiamondGift_CostCoin");
@@ -448,7 +448,7 @@ public class PromotionDaily : IPromotion
 
     public MTUnity.Utils.MTJSONObject SerializeToJson(UserDataSerializeType type)
     {
-        if (type == UserDataSerializeType.Default)
+        if (type == UserDataSerializeType.Local)
         {
             MTUnity.Utils.MTJSONObject jsonData = MTUnity.Utils.MTJSONObject.CreateDict();
             jsonData.Set("DiamondGift_NextGiftTime", _nextGiftTime);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using MTUnity;
-using MTUnity.Foundation.UI;
 using MTUnity.Purchase;
+using MTUnity.Utils;
 using UnityEngine;
 
 /// <summary>
@@ -340,7 +340,7 @@ public class SaveMoneyActivityController : ActivityController
 
     public override bool CheckMapSceneAutoShow(MapType mapType)
     {
-        if (mapType == MapType.Main || mapType == MapType.Island)
+        if (mapType == MapType.House || mapType == MapType.Island)
         {
             SaveMoneyActivityUserModel activityUserModel = (SaveMoneyActivityUserModel)GetUserModel();
             // Auto-shows once per activity, only on the main or island map, with time left and

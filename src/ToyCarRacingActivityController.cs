@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using QuabeRex;
-using QuabeRex.Utils;
-using QuabeRex.UI;
+using MTUnity;
+using MTUnity.Utils;
 using CinemaDirector;
 
 public class ToyCarRacingActivityController : ActivityController
@@ -493,7 +492,7 @@ public class ToyCarRacingActivityController : ActivityController
     /// </summary>
     public override bool CheckMapSceneAutoShow(MapType mapType)
     {
-        if (mapType == MapType.Home || mapType == MapType.Island)
+        if (mapType == MapType.House || mapType == MapType.Island)
         {
             if (this.IsResReady)
             {
@@ -508,7 +507,7 @@ public class ToyCarRacingActivityController : ActivityController
                         this.UpdateMapCar();
 
                         EventManager.RegisterEvent<Cutscene, CutsceneStartType>(CutsceneManager.CutsceneFinishEvent, OnCutsceneFinished);
-                        if (mapType == MapType.Home)
+                        if (mapType == MapType.House)
                         {
                             CutsceneManager.Current.Play(string.Format(CUTSCENE_FULL_PATH, ToyCarRacingActivityController._CUTSCENE_OPEN_HOUSE), CutsceneStartType.Event);
                         }
@@ -567,7 +566,7 @@ public class ToyCarRacingActivityController : ActivityController
 
                         // 播放结束活动的cs
                         EventManager.RegisterEvent<Cutscene, CutsceneStartType>(CutsceneManager.CutsceneFinishEvent, OnCutsceneFinished);
-                        if (mapType == MapType.Home)
+                        if (mapType == MapType.House)
                         {
                             // NoGot means the team did not win and plays the non-winner cutscene.
                             // Got and GotFinished both play the winner one.
@@ -724,7 +723,7 @@ public class ToyCarRacingActivityController : ActivityController
     /// </summary>
     public override void CheckNoBlockMapSceneAutoShow(MapType mapType)
     {
-        if (mapType == MapType.Home || mapType == MapType.Island)
+        if (mapType == MapType.House || mapType == MapType.Island)
         {
             if (this.GetActivityStatus() == ActivityStatus.Started)
             {

@@ -1,5 +1,4 @@
 using MTUnity.Actions;
-using MTUnity.Model;
 using MTUnity.Utils;
 using Spine;
 using Spine.Unity;

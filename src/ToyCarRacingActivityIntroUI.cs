@@ -1,5 +1,4 @@
 using MTUnity.Actions;
-using MTUnity.Model;
 using MTUnity.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using MTUnity.Actions;
-using MTUnity.Model;
 using UnityEngine;
 using MTUnity.UI;
 

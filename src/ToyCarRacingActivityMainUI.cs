@@ -1,6 +1,4 @@
 using MTUnity.Actions;
-using MTUnity.GreedyBox;
-using MTUnity.Model;
 using MTUnity.Utils;
 using UnityEngine;
 using UnityEngine.UI;

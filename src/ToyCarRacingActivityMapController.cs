@@ -1,6 +1,5 @@
 using UnityEngine;
 using MTUnity;
-using MTUnity.Model;
 using System.Collections;
 using MTUnity.UI;
 using Spine.Unity;
@@ -113,7 +112,7 @@ public class ToyCarRacingActivityMapController : MonoBehaviour
         if(trackEntry.animation.name == _carLoopAnimName 
             && HopEnvController.Current.Status == HopEnvStatus.Normal
             && !UIBoxOverlay.HasBox()
-            && GameManager.Instance.User.CurrentMap == MapType.WorldMap)
+            && GameManager.Instance.User.CurrentMap == MapType.House)
         {
             var randomValue = MTUnity.Actions.MTRandom.GetRandomFloat(0, 1);
 

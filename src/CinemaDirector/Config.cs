@@ -2,6 +2,108 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum ActivityStatus {
+    Closed = 0,
+    None = Closed,
+    Opened,
+    Started,
+    Completed,
+    TimeUp,
+};
+public enum ActivityType {
+    Undefined,
+    DailyEvent_FoodTruck_A,
+    DailyEvent_SaveMoney,
+    DailyEvent_Balloon_A,
+    DailyEvent_LuckyStreak,
+    Summer_Event_A,
+    DailyEvent_Ducks,
+    feature_promotion_amazon,
+    Apple_Feature_0801,
+    ToyCarEvent,
+};
+public enum AdditionType {
+    IceLayer,
+    Tiles,
+    RedCarpet,
+};
+public enum AlertType {
+    OK,
+};
+public enum AutoStartPropType {
+    Square,
+    Line,
+    ColorBomb,
+};
+public enum CollectionType {
+    ToyUnicorn,
+};
+public enum CutsceneStartType {
+    Event,
+    OtherNoBlock,
+    Block,
+};
+public enum DataModelPriority {
+    Low,
+};
+public enum ElementColor {
+    MagicMirror,
+};
+public enum ElementType {
+    Waffle,
+    MiceBox,
+    CupCake,
+    AntiqueBox,
+    Stone,
+    ColorCopier,
+    CottonCandy,
+    Jelly,
+    FireWork,
+    Table,
+    Lamp,
+    CuckooClock,
+    Door,
+    Statue,
+    Telephone,
+    TrainCarriage,
+    MarkedJelly,
+};
+public enum FriendType {
+    MM,
+};
+public enum GameServerRequestCmd {
+    GetActivityIDs,
+    GetActivityInfo,
+    GetEventCRobotsInfo,
+    GetFriendList,
+    Visit,
+};
+public enum HopEnvStatus {
+    None,
+    Normal,
+    Visit,
+    Cutscene,
+    Editer,
+    BeachPartyMap,
+};
+public enum IOrderActionType {
+    FacebookConnectAward,
+    PurchaseNotice,
+    Activity,
+    UnlockProp,
+    TaskUpdateShow,
+    EvaluationBox,
+    VersionUpdateMail,
+    DailyBonus,
+    UserData,
+    DeepLinkAward,
+    Promotion,
+};
+public enum ItemType {
+    Addition,
+    Element,
+    Obstacle,
+};
 /// <summary>
 /// Implicitly numbered 0 to 31 in declaration order. ToString returns the names exactly as spelled,
 /// including tiggermove and introOffest.

@@ -1,0 +1,130 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Does the engine's part and no more: creates the start object, runs frames at a fixed step and
+/// reads typed input lines.
+///   wait N                  run frames for N seconds
+///   send PATH METHOD        send a message to the object at PATH, as a button would
+///   pause / resume          the app goes to the background / comes back
+///   show                    print the active objects with their texts
+///   quit                    end
+/// </summary>
+public static class Program
+{
+    private const float FrameStep = 0.1f;
+
+    public static int Main(string[] args)
+    {
+        if (args.Length < 1)
+        {
+            Console.Error.WriteLine("usage: Host <persistent data folder> [server data file]");
+            return 2;
+        }
+        Directory.CreateDirectory(args[0]);
+        EngineHost.PersistentDataPath = Path.GetFullPath(args[0]);
+        if (args.Length > 1)
+        {
+            GameServer.GameServerStandIn.DataFile = Path.GetFullPath(args[1]);
+        }
+
+        new GameObject("GameManager").AddComponent<GameManager>();
+        RunFor(1f);
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0)
+                continue;
+            switch (parts[0])
+            {
+                case "wait":
+                    RunFor(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
+                    break;
+                case "send":
+                    Send(parts);
+                    break;
+                case "pause":
+                    EngineHost.SetApplicationPause(true);
+                    break;
+                case "resume":
+                    EngineHost.SetApplicationPause(false);
+                    RunFor(FrameStep);
+                    break;
+                case "show":
+                    Show();
+                    break;
+                case "quit":
+                    Quit();
+                    return 0;
+                default:
+                    Console.WriteLine("unknown command: " + parts[0]);
+                    break;
+            }
+        }
+        Quit();
+        return 0;
+    }
+
+    private static void RunFor(float seconds)
+    {
+        for (float t = 0; t < seconds - 0.0001f; t += FrameStep)
+        {
+            EngineHost.RunFrame(FrameStep);
+        }
+    }
+
+    private static void Send(string[] parts)
+    {
+        if (parts.Length < 3)
+        {
+            Console.WriteLine("usage: send <object path> <method>");
+            return;
+        }
+        GameObject target = GameObject.Find(parts[1]);
+        if (target == null)
+        {
+            Console.WriteLine("no active object at " + parts[1]);
+            return;
+        }
+        target.SendMessage(parts[2]);
+        RunFor(FrameStep);
+    }
+
+    private static void Quit()
+    {
+        EngineHost.Quit();
+    }
+
+    private static void Show()
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (GameObject root in EngineHost.RootObjects.ToArray())
+        {
+            Append(sb, root.transform, 0);
+        }
+        Console.Write(sb.ToString());
+    }
+
+    private static void Append(StringBuilder sb, Transform t, int depth)
+    {
+        if (t == null || !t.gameObject.activeSelf)
+            return;
+        sb.Append(' ', depth * 2).Append(t.name);
+        foreach (Text text in t.GetComponents<Text>())
+        {
+            if (!string.IsNullOrEmpty(text.text))
+                sb.Append(" \"").Append(text.text).Append('"');
+        }
+        sb.Append('\n');
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Append(sb, t.GetChild(i), depth + 1);
+        }
+    }
+}

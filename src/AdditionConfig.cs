@@ -1,0 +1,7 @@
+/// <summary>
+/// A cell's addition (ice layer, tiles, red carpet...).
+/// </summary>
+public class AdditionConfig
+{
+    public AdditionType type;
+}

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using MTUnity.Utils;
+
+/// <summary>
+/// Balloon event settings (Data/BalloonActivityConfig.json): the bomb count that opens the base
+/// chest, its awards, and the awards per final rank.
+/// </summary>
+public class BalloonActivityConfig {
+    private static BalloonActivityConfig _current;
+
+    public static BalloonActivityConfig Current {
+        get {
+            if (_current == null) {
+                _current = new BalloonActivityConfig();
+            }
+            return _current;
+        }
+    }
+
+    public int baseAwardsGroupId { get; private set; }
+
+    /// <summary>
+    /// Bombs needed for the base chest.
+    /// </summary>
+    public int baseAwawrdBombCount { get; private set; }
+
+    private MTJSONObject _baseAwards;
+    /// <summary>
+    /// Rows of { "maxRank", "awards" }, best ranks first.
+    /// </summary>
+    private MTJSONObject _rankAwards;
+
+    private BalloonActivityConfig() {
+        MTJSONObject json = GameData.Load("BalloonActivityConfig");
+        if (json == null) {
+            return;
+        }
+        baseAwardsGroupId = json.GetInt("baseAwardsGroupId", 0);
+        baseAwawrdBombCount = json.GetInt("baseAwardBombCount", 0);
+        _baseAwards = json.Get("baseAwards");
+        _rankAwards = json.Get("rankAwards");
+    }
+
+    /// <summary>
+    /// A new list on every call; the controller clears its cache after granting.
+    /// </summary>
+    public List<SystemAwardItem> GetBaseAwards() {
+        return AwardConfigUtil.ParseAwards(_baseAwards);
+    }
+
+    /// <summary>
+    /// The awards of the first row whose maxRank is at or above rank; ranks past every row get the
+    /// last row.
+    /// </summary>
+    public List<SystemAwardItem> GetRankAwards(int rank) {
+        if (_rankAwards == null || !_rankAwards.isList || _rankAwards.count == 0) {
+            return new List<SystemAwardItem>();
+        }
+        for (int i = 0; i < _rankAwards.count; i++) {
+            if (rank <= _rankAwards[i].GetInt("maxRank", 0)) {
+                return AwardConfigUtil.ParseAwards(_rankAwards[i].Get("awards"));
+            }
+        }
+        return AwardConfigUtil.ParseAwards(_rankAwards[_rankAwards.count - 1].Get("awards"));
+    }
+}

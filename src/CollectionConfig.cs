@@ -1,0 +1,7 @@
+/// <summary>
+/// A collectable placed on a board.
+/// </summary>
+public class CollectionConfig
+{
+    public CollectionType type;
+}

@@ -1,0 +1,162 @@
+using System.IO;
+using UnityEngine;
+using MTUnity;
+using MTUnity.Utils;
+
+/// <summary>
+/// The object the first scene holds. Its start creates the managers, loads the user from the save
+/// under the persistent data path (a new user when there is none) and enters the map scene.
+/// </summary>
+public class GameManager : Singleton<GameManager>
+{
+    public const string EVENT_ON_PREPARE_QUIT_GAME = "GameManager.EVENT_ON_PREPARE_QUIT_GAME";
+    private const string SAVE_FILE = "user.json";
+
+    private UserModel _user;
+    public UserModel User
+    {
+        get { return _user; }
+    }
+
+    private SceneType _currSceneType = SceneType.None;
+    public SceneType CurrSceneType
+    {
+        get { return _currSceneType; }
+    }
+
+    private SceneType _lastSceneType = SceneType.None;
+    public SceneType LastSceneType
+    {
+        get { return _lastSceneType; }
+    }
+
+    // Level play is outside this part: no level is running, so there is no level status.
+    public LevelStatus CurrLevelStatus
+    {
+        get { return null; }
+    }
+
+    public int currLevel
+    {
+        get { return _user == null ? 0 : _user.CurrMaxLevel + 1; }
+    }
+
+    // The launch loads no loading scene of its own here.
+    public bool HasLoadingScene
+    {
+        get { return false; }
+    }
+
+    public bool IsCheat
+    {
+        get { return false; }
+    }
+
+    private void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+
+    private void Start()
+    {
+        LoadData();
+        ActivityManager activityManager = ActivityManager.Instance;
+        PromotionManager.Instance.Init();
+        activityManager.OnGameInited();
+        _lastSceneType = SceneType.LoadingScene;
+        GotoMapScene();
+    }
+
+    private string SavePath
+    {
+        get { return Path.Combine(Application.persistentDataPath, SAVE_FILE); }
+    }
+
+    private void LoadData()
+    {
+        MTJSONObject json = null;
+        byte[] bytes = FileUtil.SafeReadAllBytes(SavePath);
+        if (bytes != null && bytes.Length > 0)
+        {
+            json = MTJSON.Deserialize(System.Text.Encoding.UTF8.GetString(bytes), true);
+        }
+        _user = UserModel.Create(true, json, UserDataDeserializeType.Local);
+    }
+
+    public void SaveData()
+    {
+        if (_user == null)
+            return;
+        FileUtil.SafeWriteAllText(SavePath, _user.SerializeToJson(UserDataSerializeType.Local).ToString());
+    }
+
+    /// <summary>
+    /// Enters the map scene: its root object is the one holding HopEnvController, which loads the
+    /// map. The enter-map events fire once the map has finished loading, as the loading screen's
+    /// hide would fire them.
+    /// </summary>
+    public void GotoMapScene()
+    {
+        if (HopEnvController.Current != null)
+        {
+            Destroy(HopEnvController.Current.gameObject);
+        }
+        if (_currSceneType != SceneType.None)
+        {
+            _lastSceneType = _currSceneType;
+        }
+        _currSceneType = SceneType.MapScene;
+        EventManager.UnregisterEvent(HopEnvController.InitFinishedEvent, OnMapInitFinished);
+        EventManager.RegisterEvent(HopEnvController.InitFinishedEvent, OnMapInitFinished);
+        new GameObject(SceneType.MapScene.ToString()).AddComponent<HopEnvController>();
+    }
+
+    private void OnMapInitFinished()
+    {
+        EventManager.UnregisterEvent(HopEnvController.InitFinishedEvent, OnMapInitFinished);
+        HopEnvController.Current.OnLoadingFinishedBeforeAnim(false);
+        HopEnvController.Current.OnLoadingFinished();
+    }
+
+    public bool IsActiveMapScene()
+    {
+        return _currSceneType == SceneType.MapScene;
+    }
+
+    public bool isMapScene()
+    {
+        return _currSceneType == SceneType.MapScene;
+    }
+
+    public bool isLauncherScene()
+    {
+        return _currSceneType == SceneType.LauncherScene;
+    }
+
+    /// <summary>
+    /// The user's data was replaced by the server's: the new data is saved at once.
+    /// </summary>
+    public void OnUserDataUpdated()
+    {
+        SaveData();
+    }
+
+    // Map art is blank placeholders here, so there is nothing to download for a visited map.
+    public void UpdateMapResouceAssetsDownloader(UserModel user, int priority)
+    {
+    }
+
+    private void OnApplicationPause(bool pauseStatus)
+    {
+        if (pauseStatus)
+        {
+            SaveData();
+        }
+    }
+
+    private void OnApplicationQuit()
+    {
+        EventManager.ExecuteEvent(EVENT_ON_PREPARE_QUIT_GAME);
+        SaveData();
+    }
+}

@@ -1,0 +1,13 @@
+namespace MTUnity
+{
+    /// <summary>
+    /// An action the map runs in turn through OrderActionManager. Execute returns true when it
+    /// showed something, so the queue waits for it to close before asking the next action.
+    /// </summary>
+    public interface IOrderAction
+    {
+        IOrderActionType CurrOrderActionType();
+
+        bool Execute();
+    }
+}

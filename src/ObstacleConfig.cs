@@ -1,0 +1,7 @@
+/// <summary>
+/// A cell's obstacle.
+/// </summary>
+public class ObstacleConfig
+{
+    public ObstacleType type;
+}

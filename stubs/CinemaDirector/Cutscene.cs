@@ -1,0 +1,63 @@
+// Plain stand-in for CinemaDirector's Cutscene.
+using System;
+using UnityEngine;
+
+namespace CinemaDirector
+{
+    /// <summary>
+    /// There is no timeline here: a played cutscene finishes in its first Update of a later frame
+    /// and then raises Finished.
+    /// </summary>
+    public class Cutscene : MonoBehaviour
+    {
+        [SerializeField] private float duration;
+        private bool m_Playing;
+        private int m_PlayFrame;
+
+        /// <summary>Stand-in callback (the stock event type is the game's CutsceneHandler).</summary>
+        public event Action Finished;
+
+        public float Duration
+        {
+            get { return duration; }
+            set { duration = value; }
+        }
+
+        public void Play()
+        {
+            m_Playing = true;
+            m_PlayFrame = UnityEngine.Time.frameCount;
+        }
+
+        public void Stop()
+        {
+            m_Playing = false;
+        }
+
+        public void Skip()
+        {
+            if (m_Playing)
+            {
+                Finish();
+            }
+        }
+
+        private void Update()
+        {
+            if (m_Playing && UnityEngine.Time.frameCount > m_PlayFrame)
+            {
+                Finish();
+            }
+        }
+
+        private void Finish()
+        {
+            m_Playing = false;
+            Action handler = Finished;
+            if (handler != null)
+            {
+                handler();
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Plain stand-in for CinemaDirector's CutsceneEventArgs.
+using System;
+
+namespace CinemaDirector
+{
+    public class CutsceneEventArgs : EventArgs
+    {
+        public CutsceneEventArgs()
+        {
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// Plain stand-in for Spine's Spine.SkeletonData: any animation name is found, with zero length.
+using System.Collections.Generic;
+
+namespace Spine
+{
+    public class SkeletonData
+    {
+        /// <summary>Stand-in setting, not a Spine API: the timeline events an animation fires when it
+        /// ends, by animation name (the art that holds them is not here). Empty unless a host or test
+        /// fills it.</summary>
+        public static readonly Dictionary<string, string[]> AnimationEvents = new Dictionary<string, string[]>();
+
+        private readonly Dictionary<string, Animation> m_Animations = new Dictionary<string, Animation>();
+
+        /// <summary>Never null: the blank art is taken to hold every animation asked for.</summary>
+        public Animation FindAnimation(string animationName)
+        {
+            if (animationName == null)
+            {
+                return null;
+            }
+            Animation animation;
+            if (!m_Animations.TryGetValue(animationName, out animation))
+            {
+                animation = new Animation(animationName, 0f);
+                m_Animations[animationName] = animation;
+            }
+            return animation;
+        }
+    }
+}

@@ -1,0 +1,74 @@
+// Plain stand-in for the engine's UnityEngine.Application.
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        private static bool s_InLogCallback;
+
+        public static event LogCallback logMessageReceived;
+
+        public static event System.Action quitting;
+
+        public static string version
+        {
+            get { return "1.0.0"; }
+        }
+
+        public static string persistentDataPath
+        {
+            get { return EngineHost.PersistentDataPath; }
+        }
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        public static bool isQuitting { get; internal set; }
+
+        public static void Quit()
+        {
+            EngineHost.Quit();
+        }
+
+        internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
+        {
+            LogCallback handler = logMessageReceived;
+            if (handler == null || s_InLogCallback)
+            {
+                return;
+            }
+            s_InLogCallback = true;
+            try
+            {
+                handler(condition, stackTrace, type);
+            }
+            catch (System.Exception e)
+            {
+                System.Console.Error.WriteLine("[Exception in logMessageReceived] " + e);
+            }
+            finally
+            {
+                s_InLogCallback = false;
+            }
+        }
+
+        internal static void RaiseQuitting()
+        {
+            System.Action handler = quitting;
+            if (handler != null)
+            {
+                handler();
+            }
+        }
+
+        internal static void ResetState()
+        {
+            logMessageReceived = null;
+            quitting = null;
+            isQuitting = false;
+        }
+    }
+}

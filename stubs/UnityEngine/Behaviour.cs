@@ -1,0 +1,30 @@
+// Plain stand-in for the engine's UnityEngine.Behaviour.
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        internal bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                if (m_Enabled == value)
+                {
+                    return;
+                }
+                m_Enabled = value;
+                if (this is MonoBehaviour mb)
+                {
+                    EngineHost.RefreshBehaviour(mb);
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return m_Enabled && m_GameObject != null && !m_Destroyed && m_GameObject.activeInHierarchy; }
+        }
+    }
+}

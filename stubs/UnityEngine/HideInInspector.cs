@@ -1,0 +1,10 @@
+// Plain stand-in for the engine's UnityEngine.HideInInspector attribute.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class HideInInspector : Attribute
+    {
+    }
+}

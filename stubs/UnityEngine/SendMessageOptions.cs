@@ -1,0 +1,9 @@
+// Plain stand-in for the engine's UnityEngine.SendMessageOptions.
+namespace UnityEngine
+{
+    public enum SendMessageOptions
+    {
+        RequireReceiver = 0,
+        DontRequireReceiver = 1
+    }
+}

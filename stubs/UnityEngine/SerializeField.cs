@@ -1,0 +1,10 @@
+// Plain stand-in for the engine's UnityEngine.SerializeField attribute.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+}

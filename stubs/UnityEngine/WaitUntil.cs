@@ -1,0 +1,20 @@
+// Plain stand-in for the engine's UnityEngine.WaitUntil.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> m_Predicate;
+
+        public WaitUntil(Func<bool> predicate)
+        {
+            m_Predicate = predicate;
+        }
+
+        public override bool keepWaiting
+        {
+            get { return !m_Predicate(); }
+        }
+    }
+}
