@@ -12,17 +12,32 @@ public class AmazonGiftEntry : MapButtonEntry
     {
         base.Awake();
 
+        EventManager.RegisterEvent<bool>(PromotionAmazonGift.EVENT_STATE_CHANGED, OnStateChanged);
         UpdateView();
     }
 
+    private void OnDestroy()
+    {
+        EventManager.UnregisterEvent<bool>(PromotionAmazonGift.EVENT_STATE_CHANGED, OnStateChanged);
+    }
+
+    /// <summary>
+    /// A hidden entry is inactive and gets no Update, so opening is heard through the state event;
+    /// the gift running out while shown is caught here.
+    /// </summary>
     protected override void Update()
     {
         base.Update();
 
-        if (PromotionAmazonGift.Instance.CanShow != _isShown)
+        if (_isShown && !PromotionAmazonGift.Instance.CanShow)
         {
             UpdateView();
         }
+    }
+
+    private void OnStateChanged(bool isOpen)
+    {
+        UpdateView();
     }
 
     private void UpdateView()

@@ -106,14 +106,25 @@ public class GameManager : Singleton<GameManager>
             _lastSceneType = _currSceneType;
         }
         _currSceneType = SceneType.MapScene;
+        if (UserInfo.Current == null)
+        {
+            Instantiate(AssetBundleManager.Instance.LoadAsset<GameObject>("UserInfo")).GetComponent<UserInfo>();
+        }
         EventManager.UnregisterEvent(HopEnvController.InitFinishedEvent, OnMapInitFinished);
         EventManager.RegisterEvent(HopEnvController.InitFinishedEvent, OnMapInitFinished);
         new GameObject(SceneType.MapScene.ToString()).AddComponent<HopEnvController>();
     }
 
+    // InitFinishedEvent fires before the map registers its order actions, so the enter-map events
+    // follow on the next frame.
     private void OnMapInitFinished()
     {
         EventManager.UnregisterEvent(HopEnvController.InitFinishedEvent, OnMapInitFinished);
+        Invoke("OnMapEntered", 0f);
+    }
+
+    private void OnMapEntered()
+    {
         HopEnvController.Current.OnLoadingFinishedBeforeAnim(false);
         HopEnvController.Current.OnLoadingFinished();
     }
