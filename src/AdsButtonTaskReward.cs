@@ -2,7 +2,7 @@ using MTUnity;
 using UnityEngine;
 
 /// <summary>
-/// The "watch an ad for more" button of a reward box. It is shown only when asked to be and a
+/// Plain stand-in for video ads: the "watch an ad for more" button of a reward box. It is shown only when asked to be and a
 /// video ad can be watched; there are no ads here, so it always hides. Hiding a shown button
 /// raises ADS_BUTTON_HIDE.
 /// </summary>

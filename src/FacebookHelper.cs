@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The player's Facebook account. The player is never signed in here, so there is no head
+/// Plain stand-in for sign-in: the player's Facebook account. The player is never signed in here, so there is no head
 /// portrait.
 /// </summary>
 public class FacebookHelper

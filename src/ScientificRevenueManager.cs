@@ -1,7 +1,7 @@
 using ScientificRevenuePlugin;
 
 /// <summary>
-/// Wrapper of the pricing SDK. The SDK is not present here, so the player is never one of its
+/// Plain stand-in for the pricing SDK's wrapper. The SDK is not present here, so the player is never one of its
 /// users and it names no payment wall slots.
 /// </summary>
 public static class ScientificRevenueManager

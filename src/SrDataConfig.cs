@@ -1,8 +1,8 @@
 using ScientificRevenuePlugin;
 
 /// <summary>
-/// Maps the pricing SDK's payment wall slots to gift products. The SDK names no slots here, so
-/// no slot has a product.
+/// Plain stand-in for the pricing SDK's settings: maps its payment wall slots to gift products.
+/// The SDK names no slots here, so no slot has a product.
 /// </summary>
 public class SrDataConfig
 {

@@ -52,12 +52,6 @@ namespace MTUnity
             private void Awake()
             {
                 EventManager.RegisterEvent(HopEnvController.AfterEnterMapAnimEvent, StartPass);
-                // The map may have been entered before the first action was registered; that
-                // entry still gets its pass.
-                if (IsOnMap())
-                {
-                    StartPass();
-                }
             }
 
             private void OnDestroy()

@@ -1,4 +1,4 @@
-// Stand-in for the pricing SDK's purchase type; only its payment wall slot type is named by the game.
+// Plain stand-in for the pricing SDK's purchase type; only its payment wall slot type is named by the game.
 namespace ScientificRevenuePlugin
 {
     public class ScientificRevenuePurchase
