@@ -10,18 +10,11 @@ namespace CinemaDirector
     /// </summary>
     public class Cutscene : MonoBehaviour
     {
-        [SerializeField] private float duration;
         private bool m_Playing;
         private int m_PlayFrame;
 
         /// <summary>Stand-in callback (the stock event type is the game's CutsceneHandler).</summary>
         public event Action Finished;
-
-        public float Duration
-        {
-            get { return duration; }
-            set { duration = value; }
-        }
 
         public void Play()
         {
@@ -32,14 +25,6 @@ namespace CinemaDirector
         public void Stop()
         {
             m_Playing = false;
-        }
-
-        public void Skip()
-        {
-            if (m_Playing)
-            {
-                Finish();
-            }
         }
 
         private void Update()

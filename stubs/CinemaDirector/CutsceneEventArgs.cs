@@ -5,8 +5,5 @@ namespace CinemaDirector
 {
     public class CutsceneEventArgs : EventArgs
     {
-        public CutsceneEventArgs()
-        {
-        }
     }
 }

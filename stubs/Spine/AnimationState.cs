@@ -6,8 +6,8 @@ namespace Spine
     /// <summary>
     /// The art is blank, so every animation has zero length: a non-looping entry ends on the first
     /// tick in a later frame than the one it started in (its component's next Update), firing its
-    /// registered events (SkeletonData.AnimationEvents), Complete and, when a queued entry follows,
-    /// End before the next starts. Looping entries never complete.
+    /// registered events (SkeletonData.AnimationEvents) and Complete; then a queued entry starts.
+    /// Looping entries never complete.
     /// </summary>
     public class AnimationState
     {
@@ -17,8 +17,6 @@ namespace Spine
         private readonly AnimationStateData m_Data;
         private readonly List<TrackEntry> m_Tracks = new List<TrackEntry>();
 
-        public event TrackEntryDelegate Start;
-        public event TrackEntryDelegate End;
         public event TrackEntryDelegate Complete;
         public event TrackEntryEventDelegate Event;
 
@@ -48,14 +46,7 @@ namespace Spine
         /// <summary>Replaces the track's entry and its queue at once.</summary>
         public TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop)
         {
-            TrackEntry current = GetCurrent(trackIndex);
-            if (current != null)
-            {
-                current.m_Next = null;
-                SetCurrent(trackIndex, null);
-                FireEnd(current);
-            }
-            TrackEntry entry = new TrackEntry(trackIndex, animation, loop, 0f);
+            TrackEntry entry = new TrackEntry(animation, loop);
             Begin(trackIndex, entry);
             return entry;
         }
@@ -69,7 +60,7 @@ namespace Spine
         public TrackEntry AddAnimation(int trackIndex, Animation animation, bool loop, float delay)
         {
             TrackEntry last = GetCurrent(trackIndex);
-            TrackEntry entry = new TrackEntry(trackIndex, animation, loop, delay);
+            TrackEntry entry = new TrackEntry(animation, loop);
             if (last == null)
             {
                 Begin(trackIndex, entry);
@@ -93,14 +84,10 @@ namespace Spine
 
         public void ClearTrack(int trackIndex)
         {
-            TrackEntry current = GetCurrent(trackIndex);
-            if (current == null)
+            if (GetCurrent(trackIndex) != null)
             {
-                return;
+                SetCurrent(trackIndex, null);
             }
-            current.m_Next = null;
-            SetCurrent(trackIndex, null);
-            FireEnd(current);
         }
 
         /// <summary>Advances the tracks; see the class summary for when entries end.</summary>
@@ -133,12 +120,7 @@ namespace Spine
                 if (next != null && (entry.m_Completed || entry.Loop))
                 {
                     entry.m_Next = null;
-                    SetCurrent(i, null);
-                    FireEnd(entry);
-                    if (GetCurrent(i) == null)
-                    {
-                        Begin(i, next);
-                    }
+                    Begin(i, next);
                 }
             }
         }
@@ -147,14 +129,6 @@ namespace Spine
         {
             entry.m_StartFrame = UnityEngine.Time.frameCount;
             SetCurrent(trackIndex, entry);
-            entry.OnStart();
-            Start?.Invoke(entry);
-        }
-
-        private void FireEnd(TrackEntry entry)
-        {
-            entry.OnEnd();
-            End?.Invoke(entry);
         }
 
         private void FireEvents(TrackEntry entry)
@@ -166,9 +140,7 @@ namespace Spine
             }
             foreach (string n in names)
             {
-                Spine.Event e = new Spine.Event(entry.Animation.Duration, new EventData(n));
-                entry.OnEvent(e);
-                Event?.Invoke(entry, e);
+                Event?.Invoke(entry, new Spine.Event(new EventData(n)));
             }
         }
 

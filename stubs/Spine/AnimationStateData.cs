@@ -21,15 +21,5 @@ namespace Spine
         {
             m_Mixes[(fromName, toName)] = duration;
         }
-
-        public float GetMix(Animation from, Animation to)
-        {
-            float mix;
-            if (from != null && to != null && m_Mixes.TryGetValue((from.Name, to.Name), out mix))
-            {
-                return mix;
-            }
-            return DefaultMix;
-        }
     }
 }

@@ -11,10 +11,5 @@ namespace Spine
         }
 
         public string Name { get { return m_Name; } }
-
-        public override string ToString()
-        {
-            return m_Name;
-        }
     }
 }

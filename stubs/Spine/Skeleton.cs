@@ -4,7 +4,6 @@ namespace Spine
     public class Skeleton
     {
         private readonly SkeletonData m_Data;
-        private string m_SkinName;
 
         public Skeleton(SkeletonData data)
         {
@@ -15,14 +14,9 @@ namespace Spine
 
         public void SetSkin(string skinName)
         {
-            m_SkinName = skinName;
         }
 
         public void SetToSetupPose()
-        {
-        }
-
-        public void SetSlotsToSetupPose()
         {
         }
     }

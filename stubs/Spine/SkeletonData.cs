@@ -22,7 +22,7 @@ namespace Spine
             Animation animation;
             if (!m_Animations.TryGetValue(animationName, out animation))
             {
-                animation = new Animation(animationName, 0f);
+                animation = new Animation(animationName);
                 m_Animations[animationName] = animation;
             }
             return animation;

@@ -9,8 +9,6 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
-        public static event System.Action quitting;
-
         public static string version
         {
             get { return "1.0.0"; }
@@ -19,18 +17,6 @@ namespace UnityEngine
         public static string persistentDataPath
         {
             get { return EngineHost.PersistentDataPath; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isQuitting { get; internal set; }
-
-        public static void Quit()
-        {
-            EngineHost.Quit();
         }
 
         internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
@@ -55,20 +41,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void RaiseQuitting()
-        {
-            System.Action handler = quitting;
-            if (handler != null)
-            {
-                handler();
-            }
-        }
-
         internal static void ResetState()
         {
             logMessageReceived = null;
-            quitting = null;
-            isQuitting = false;
         }
     }
 }

@@ -47,16 +47,6 @@ namespace UnityEngine
             return new string[0];
         }
 
-        public T LoadAsset<T>(string name) where T : Object
-        {
-            return null;
-        }
-
-        public bool Contains(string name)
-        {
-            return false;
-        }
-
         public void Unload(bool unloadAllLoadedObjects)
         {
             m_Destroyed = true;

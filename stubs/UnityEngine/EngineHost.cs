@@ -19,13 +19,6 @@ namespace UnityEngine
             public MonoBehaviour Owner;
             public string Method;
             public double Time;
-            public float Repeat;
-        }
-
-        private sealed class PendingDestroy
-        {
-            public Object Target;
-            public double Time;
         }
 
         internal static readonly List<GameObject> s_Roots = new List<GameObject>();
@@ -33,9 +26,10 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         private static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        private static readonly List<PendingDestroy> s_PendingDestroy = new List<PendingDestroy>();
+        private static readonly List<Object> s_PendingDestroy = new List<Object>();
         private static List<Action> s_NextFrame = new List<Action>();
         private static string s_PersistentDataPath;
+        private static bool s_Quit;
 
         /// <summary>Raised by Reset after all objects are gone; frameworks clear their statics on it.</summary>
         public static event Action Resetting;
@@ -114,7 +108,7 @@ namespace UnityEngine
         // ---- frame ----
 
         /// <summary>One frame: Time, pending Starts, Updates, next-frame engine callbacks, Invoke
-        /// timers, coroutines, LateUpdates, end-of-frame coroutines, deferred destroys.</summary>
+        /// timers, coroutines, LateUpdates, deferred destroys.</summary>
         public static void RunFrame(float deltaTime)
         {
             Time.Advance(deltaTime);
@@ -127,11 +121,7 @@ namespace UnityEngine
                 if (!mb.m_Destroyed && mb.m_LiveEnabled && !mb.m_Started)
                 {
                     mb.m_Started = true;
-                    object result = EngineMessages.Call(mb, EngineMessages.For(mb.GetType()).Start);
-                    if (result is IEnumerator routine && !mb.m_Destroyed)
-                    {
-                        StartCoroutine(mb, routine);
-                    }
+                    EngineMessages.Call(mb, EngineMessages.For(mb.GetType()).Start);
                 }
             }
 
@@ -156,7 +146,7 @@ namespace UnityEngine
             }
 
             RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
 
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
             {
@@ -166,7 +156,6 @@ namespace UnityEngine
                 }
             }
 
-            RunCoroutines(true);
             RunDestroys();
         }
 
@@ -204,13 +193,13 @@ namespace UnityEngine
             s_Coroutines.Clear();
             s_PendingDestroy.Clear();
             s_NextFrame = new List<Action>();
+            s_Quit = false;
 
             Time.ResetState();
             Application.ResetState();
             PlayerPrefs.ResetState();
             Resources.ResetState();
             Camera.ResetState();
-            EventSystems.EventSystem.current = null;
 
             Action handler = Resetting;
             if (handler != null)
@@ -231,16 +220,15 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The app quits: Application.quitting, OnApplicationQuit to the behaviours of active
-        /// objects, and PlayerPrefs are saved. Objects are left as they are.</summary>
+        /// <summary>The app quits: OnApplicationQuit to the behaviours of active objects, and
+        /// PlayerPrefs are saved. Objects are left as they are.</summary>
         public static void Quit()
         {
-            if (Application.isQuitting)
+            if (s_Quit)
             {
                 return;
             }
-            Application.isQuitting = true;
-            Application.RaiseQuitting();
+            s_Quit = true;
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
             {
                 if (!mb.m_Destroyed && mb.m_Awoken && mb.m_GameObject.activeInHierarchy)
@@ -263,11 +251,6 @@ namespace UnityEngine
             go.m_IsPlaceholder = true;
             s_AssetRoots.Add(go);
             return go;
-        }
-
-        public static bool IsPlaceholder(GameObject go)
-        {
-            return !ReferenceEquals(go, null) && go.m_IsPlaceholder;
         }
 
         /// <summary>A placeholder that is in the scene (for objects the stand-in makes on its own,
@@ -400,15 +383,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject source = original as GameObject;
-            if (source == null && original is Component comp)
-            {
-                source = comp.m_GameObject;
-            }
-            if (source == null)
-            {
-                return CloneAsset(original);
-            }
+            GameObject source = original is Component comp ? comp.m_GameObject : (GameObject)original;
 
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
@@ -512,70 +487,26 @@ namespace UnityEngine
             return clone;
         }
 
-        private static Object CloneAsset(Object original)
-        {
-            Object clone = (Object)Activator.CreateInstance(original.GetType(), true);
-            foreach (System.Reflection.FieldInfo f in EngineSerialization.SerializedFields(original.GetType()))
-            {
-                f.SetValue(clone, f.GetValue(original));
-            }
-            clone.name = original.name + "(Clone)";
-            return clone;
-        }
-
-        internal static void PlaceClone(Object clone, Vector3 position, Quaternion rotation)
-        {
-            Transform t = clone is GameObject go ? go.m_Transform : (clone as Component)?.transform;
-            if (t != null)
-            {
-                t.root.position = position;
-                t.root.rotation = rotation;
-            }
-        }
-
         // ---- destroy ----
 
-        internal static void DestroyDeferred(Object obj, float delay)
+        internal static void DestroyDeferred(Object obj)
         {
-            if (ReferenceEquals(obj, null) || obj.m_Destroyed)
+            if (ReferenceEquals(obj, null) || obj.m_Destroyed || IndexOfRef(s_PendingDestroy, obj) >= 0)
             {
                 return;
             }
-            double when = delay > 0f ? Time.s_Time + delay : double.NegativeInfinity;
-            foreach (PendingDestroy p in s_PendingDestroy)
-            {
-                if (ReferenceEquals(p.Target, obj))
-                {
-                    p.Time = Math.Min(p.Time, when);
-                    return;
-                }
-            }
-            s_PendingDestroy.Add(new PendingDestroy { Target = obj, Time = when });
+            s_PendingDestroy.Add(obj);
         }
 
         private static void RunDestroys()
         {
-            for (int pass = 0; pass < 10; pass++)
+            for (int pass = 0; pass < 10 && s_PendingDestroy.Count > 0; pass++)
             {
-                List<PendingDestroy> due = new List<PendingDestroy>();
-                foreach (PendingDestroy p in s_PendingDestroy)
+                Object[] due = s_PendingDestroy.ToArray();
+                s_PendingDestroy.Clear();
+                foreach (Object obj in due)
                 {
-                    if (p.Time <= Time.s_Time + TimeEpsilon)
-                    {
-                        due.Add(p);
-                    }
-                }
-                if (due.Count == 0)
-                {
-                    return;
-                }
-                foreach (PendingDestroy p in due)
-                {
-                    s_PendingDestroy.Remove(p);
-                }
-                foreach (PendingDestroy p in due)
-                {
-                    DestroyNow(p.Target);
+                    DestroyNow(obj);
                 }
             }
         }
@@ -727,10 +658,6 @@ namespace UnityEngine
             {
                 yield break;
             }
-            if (type.IsInstanceOfType(go))
-            {
-                yield return go;
-            }
             foreach (Component c in go.m_Components.ToArray())
             {
                 if (!c.m_Destroyed && type.IsInstanceOfType(c))
@@ -757,13 +684,13 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
             if (owner.m_Destroyed || string.IsNullOrEmpty(method))
             {
                 return;
             }
-            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = Time.s_Time + Math.Max(0f, delay), Repeat = repeat });
+            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = Time.s_Time + Math.Max(0f, delay) });
         }
 
         internal static void CancelInvokes(MonoBehaviour owner, string method)
@@ -775,7 +702,7 @@ namespace UnityEngine
         {
             foreach (InvokeEntry e in s_Invokes)
             {
-                if (ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method))
+                if (ReferenceEquals(e.Owner, owner) && e.Method == method)
                 {
                     return true;
                 }
@@ -800,21 +727,14 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (e.Repeat > 0f)
-                {
-                    e.Time += e.Repeat;
-                }
-                else
-                {
-                    s_Invokes.Remove(e);
-                }
+                s_Invokes.Remove(e);
                 EngineMessages.CallByName(e.Owner, e.Method);
             }
         }
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName = null)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -827,7 +747,7 @@ namespace UnityEngine
                     + (owner.m_GameObject == null ? "" : owner.m_GameObject.name) + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine(owner, routine, methodName);
+            Coroutine c = new Coroutine(owner, routine);
             s_Coroutines.Add(c);
             Step(c);
             return c;
@@ -838,28 +758,6 @@ namespace UnityEngine
             if (c != null && ReferenceEquals(c.m_Owner, owner))
             {
                 Finish(c);
-            }
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in s_Coroutines.ToArray())
-            {
-                if (ReferenceEquals(c.m_Owner, owner) && ReferenceEquals(c.m_Routine, routine))
-                {
-                    Finish(c);
-                }
-            }
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine c in s_Coroutines.ToArray())
-            {
-                if (ReferenceEquals(c.m_Owner, owner) && c.m_MethodName == methodName)
-                {
-                    Finish(c);
-                }
             }
         }
 
@@ -880,7 +778,7 @@ namespace UnityEngine
             s_Coroutines.Remove(c);
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             foreach (Coroutine c in s_Coroutines.ToArray())
             {
@@ -893,22 +791,9 @@ namespace UnityEngine
                     Finish(c);
                     continue;
                 }
-                bool ready;
-                switch (c.m_Wait)
-                {
-                    case Coroutine.WaitKind.Frame:
-                        ready = !endOfFrame && Time.frameCount >= c.m_ResumeFrame;
-                        break;
-                    case Coroutine.WaitKind.Seconds:
-                        ready = !endOfFrame && Time.s_Time + TimeEpsilon >= c.m_ResumeTime;
-                        break;
-                    case Coroutine.WaitKind.EndOfFrame:
-                        ready = endOfFrame && Time.frameCount >= c.m_ResumeFrame;
-                        break;
-                    default:
-                        ready = !endOfFrame && (c.m_WaitFor == null || c.m_WaitFor.m_Done);
-                        break;
-                }
+                bool ready = c.m_WaitsForSeconds
+                    ? Time.s_Time + TimeEpsilon >= c.m_ResumeTime
+                    : Time.frameCount >= c.m_ResumeFrame;
                 if (ready)
                 {
                     Step(c);
@@ -951,41 +836,21 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y == null)
-                {
-                    c.m_Wait = Coroutine.WaitKind.Frame;
-                    c.m_ResumeFrame = Time.frameCount + 1;
-                    return;
-                }
-                if (y is WaitForSeconds w)
-                {
-                    c.m_Wait = Coroutine.WaitKind.Seconds;
-                    c.m_ResumeTime = Time.s_Time + w.m_Seconds;
-                    return;
-                }
-                if (y is WaitForEndOfFrame)
-                {
-                    c.m_Wait = Coroutine.WaitKind.EndOfFrame;
-                    c.m_ResumeFrame = Time.frameCount;
-                    return;
-                }
-                if (y is Coroutine inner)
-                {
-                    if (inner.m_Done || ReferenceEquals(inner, c))
-                    {
-                        continue;
-                    }
-                    c.m_Wait = Coroutine.WaitKind.Coroutine;
-                    c.m_WaitFor = inner;
-                    return;
-                }
                 if (y is IEnumerator nested)
                 {
                     c.m_Stack.Push(nested);
                     continue;
                 }
-                c.m_Wait = Coroutine.WaitKind.Frame;
-                c.m_ResumeFrame = Time.frameCount + 1;
+                WaitForSeconds w = y as WaitForSeconds;
+                c.m_WaitsForSeconds = w != null;
+                if (w != null)
+                {
+                    c.m_ResumeTime = Time.s_Time + w.m_Seconds;
+                }
+                else
+                {
+                    c.m_ResumeFrame = Time.frameCount + 1;
+                }
                 return;
             }
             Debug.LogError("Coroutine did not yield; stopped.");

@@ -1,6 +1,5 @@
 // Part of the plain engine stand-in: calls message methods by name.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -28,7 +27,7 @@ namespace UnityEngine
         }
 
         private static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
-        private static readonly Dictionary<(Type, string, int), MethodInfo> s_ByName = new Dictionary<(Type, string, int), MethodInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> s_ByName = new Dictionary<(Type, string), MethodInfo>();
 
         internal static Messages For(Type type)
         {
@@ -83,10 +82,10 @@ namespace UnityEngine
             return null;
         }
 
-        private static MethodInfo FindByName(Type type, string name, int arity)
+        private static MethodInfo FindByName(Type type, string name)
         {
             MethodInfo mi;
-            var key = (type, name, arity);
+            var key = (type, name);
             if (s_ByName.TryGetValue(key, out mi))
             {
                 return mi;
@@ -97,7 +96,7 @@ namespace UnityEngine
                 foreach (MethodInfo candidate in t.GetMethods(Flags))
                 {
                     if (candidate.Name == name && !candidate.IsGenericMethodDefinition
-                        && candidate.GetParameters().Length == arity)
+                        && candidate.GetParameters().Length == 0)
                     {
                         mi = candidate;
                         break;
@@ -108,59 +107,25 @@ namespace UnityEngine
             return mi;
         }
 
-        /// <summary>Calls a no-argument method by name (Invoke); false when there is none.</summary>
-        internal static bool CallByName(MonoBehaviour target, string name)
+        /// <summary>Invoke: calls a no-argument method by name, with an error when there is none.</summary>
+        internal static void CallByName(MonoBehaviour target, string name)
         {
-            MethodInfo mi = FindByName(target.GetType(), name, 0);
-            if (mi == null)
+            if (!SendByName(target, name))
             {
                 Debug.LogError("Trying to Invoke method: " + target.GetType().Name + "." + name + " couldn't be called.");
+            }
+        }
+
+        /// <summary>SendMessage: calls a no-argument method by name; false when there is none.</summary>
+        internal static bool SendByName(MonoBehaviour target, string name)
+        {
+            MethodInfo mi = FindByName(target.GetType(), name);
+            if (mi == null)
+            {
                 return false;
             }
             Call(target, mi);
             return true;
-        }
-
-        /// <summary>SendMessage: the one-argument form when a value is given and such a method exists,
-        /// else the no-argument form.</summary>
-        internal static bool SendByName(MonoBehaviour target, string name, object value, bool hasValue)
-        {
-            if (hasValue)
-            {
-                MethodInfo one = FindByName(target.GetType(), name, 1);
-                if (one != null)
-                {
-                    Type p = one.GetParameters()[0].ParameterType;
-                    if (value == null ? !p.IsValueType : p.IsInstanceOfType(value))
-                    {
-                        Call(target, one, value);
-                        return true;
-                    }
-                }
-            }
-            MethodInfo none = FindByName(target.GetType(), name, 0);
-            if (none != null)
-            {
-                Call(target, none);
-                return true;
-            }
-            return false;
-        }
-
-        internal static IEnumerator CallForEnumerator(MonoBehaviour target, string name, object value)
-        {
-            MethodInfo mi = value != null ? FindByName(target.GetType(), name, 1) : null;
-            object result;
-            if (mi != null)
-            {
-                result = Call(target, mi, value);
-            }
-            else
-            {
-                mi = FindByName(target.GetType(), name, 0);
-                result = mi == null ? null : Call(target, mi);
-            }
-            return result as IEnumerator;
         }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_IsPlaceholder;
         internal bool m_IsAsset;
-        internal bool m_DontDestroyOnLoad;
         internal bool m_BeingDestroyed;
 
         public GameObject() : this("New Game Object", false, true)
@@ -20,14 +19,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false, true)
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, false, true)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         internal GameObject(string name, bool asset, bool addToRoots)
@@ -134,82 +125,31 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-            {
-                if (!c.m_Destroyed && c.GetType().Name == type)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
-            CollectOwn(typeof(T), list);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            CollectOwn(type, list);
+            CollectOwn(list);
             return list.ToArray();
         }
 
         public T GetComponentInChildren<T>()
         {
-            return GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            Component found = FindInChildren(this, type, includeInactive);
-            if (found == null && m_IsPlaceholder && EngineHost.CanCreateBlank(type))
+            Component found = FindInChildren(this, typeof(T));
+            if (found == null && m_IsPlaceholder && EngineHost.CanCreateBlank(typeof(T)))
             {
-                return AddComponent(type);
+                return (T)(object)AddComponent(typeof(T));
             }
-            return found;
+            return (T)(object)found;
         }
 
         public T[] GetComponentsInChildren<T>()
         {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
             List<T> list = new List<T>();
-            CollectInChildren(this, typeof(T), includeInactive, list);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(this, type, includeInactive, list);
+            CollectInChildren(this, list);
             return list.ToArray();
         }
 
         public T GetComponentInParent<T>()
-        {
-            return (T)(object)GetComponentInParent(typeof(T));
-        }
-
-        public Component GetComponentInParent(Type type)
         {
             Transform t = m_Transform;
             while (t != null)
@@ -219,46 +159,31 @@ namespace UnityEngine
                 {
                     foreach (Component c in go.m_Components)
                     {
-                        if (!c.m_Destroyed && type.IsInstanceOfType(c))
+                        if (!c.m_Destroyed && c is T found)
                         {
-                            return c;
+                            return found;
                         }
                     }
                 }
                 t = t.m_Parent;
             }
-            return null;
+            return default(T);
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            Transform t = m_Transform;
-            while (t != null)
-            {
-                if (includeInactive || t.m_GameObject.activeInHierarchy)
-                {
-                    t.m_GameObject.CollectOwn(typeof(T), list);
-                }
-                t = t.m_Parent;
-            }
-            return list.ToArray();
-        }
-
-        internal void CollectOwn<T>(Type type, List<T> list)
+        private void CollectOwn<T>(List<T> list)
         {
             foreach (Component c in m_Components)
             {
-                if (!c.m_Destroyed && type.IsInstanceOfType(c))
+                if (!c.m_Destroyed && c is T found)
                 {
-                    list.Add((T)(object)c);
+                    list.Add(found);
                 }
             }
         }
 
-        private static Component FindInChildren(GameObject go, Type type, bool includeInactive)
+        private static Component FindInChildren(GameObject go, Type type)
         {
-            if (!includeInactive && !go.activeInHierarchy)
+            if (!go.activeInHierarchy)
             {
                 return null;
             }
@@ -271,7 +196,7 @@ namespace UnityEngine
             }
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
             {
-                Component found = FindInChildren(child.m_GameObject, type, includeInactive);
+                Component found = FindInChildren(child.m_GameObject, type);
                 if (found != null)
                 {
                     return found;
@@ -280,42 +205,22 @@ namespace UnityEngine
             return null;
         }
 
-        private static void CollectInChildren<T>(GameObject go, Type type, bool includeInactive, List<T> list)
+        private static void CollectInChildren<T>(GameObject go, List<T> list)
         {
-            if (!includeInactive && !go.activeInHierarchy)
+            if (!go.activeInHierarchy)
             {
                 return;
             }
-            go.CollectOwn(type, list);
+            go.CollectOwn(list);
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
             {
-                CollectInChildren(child.m_GameObject, type, includeInactive, list);
+                CollectInChildren(child.m_GameObject, list);
             }
         }
 
         // ---- messages ----
 
         public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver, false);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver, true);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options, false);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            SendMessage(methodName, value, options, true);
-        }
-
-        private void SendMessage(string methodName, object value, SendMessageOptions options, bool hasValue)
         {
             if (m_Destroyed || !activeInHierarchy)
             {
@@ -328,12 +233,12 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (EngineMessages.SendByName(mb, methodName, value, hasValue))
+                if (EngineMessages.SendByName(mb, methodName))
                 {
                     received = true;
                 }
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }

@@ -31,23 +31,15 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value ?? string.Empty; }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static string GetString(string key) { return GetString(key, string.Empty); }
 
         public static int GetInt(string key, int defaultValue)
         {
             object v;
             return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue)
@@ -66,26 +58,16 @@ namespace UnityEngine
             Values.Remove(key);
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-        }
-
         public static void Save()
         {
             Dictionary<string, object> values = Values;
             JsonObject ints = new JsonObject();
-            JsonObject floats = new JsonObject();
             JsonObject strings = new JsonObject();
             foreach (KeyValuePair<string, object> pair in values)
             {
                 if (pair.Value is int i)
                 {
                     ints[pair.Key] = i;
-                }
-                else if (pair.Value is float f)
-                {
-                    floats[pair.Key] = f;
                 }
                 else
                 {
@@ -94,7 +76,6 @@ namespace UnityEngine
             }
             JsonObject root = new JsonObject();
             root["int"] = ints;
-            root["float"] = floats;
             root["string"] = strings;
             Directory.CreateDirectory(s_LoadedFrom);
             File.WriteAllText(Path.Combine(s_LoadedFrom, FileName),
@@ -129,13 +110,6 @@ namespace UnityEngine
                     foreach (KeyValuePair<string, JsonNode> pair in ints)
                     {
                         s_Values[pair.Key] = pair.Value.GetValue<int>();
-                    }
-                }
-                if (root["float"] is JsonObject floats)
-                {
-                    foreach (KeyValuePair<string, JsonNode> pair in floats)
-                    {
-                        s_Values[pair.Key] = pair.Value.GetValue<float>();
                     }
                 }
                 if (root["string"] is JsonObject strings)

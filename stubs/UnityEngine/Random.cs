@@ -3,17 +3,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random s_Rng = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            s_Rng = new System.Random(seed);
-        }
-
-        internal static void ResetState()
-        {
-            s_Rng = new System.Random();
-        }
+        private static readonly System.Random s_Rng = new System.Random();
 
         /// <summary>Upper bound excluded; returns min when max is not above it.</summary>
         public static int Range(int min, int max)

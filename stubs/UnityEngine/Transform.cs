@@ -1,5 +1,4 @@
 // Plain stand-in for the engine's UnityEngine.Transform.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,7 +7,7 @@ namespace UnityEngine
     /// A parent/child tree with local position, rotation and scale; world values are derived
     /// through the parents.
     /// </summary>
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
@@ -28,19 +27,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.m_Parent != null)
-                {
-                    t = t.m_Parent;
-                }
-                return t;
-            }
-        }
-
         public int childCount
         {
             get { return m_Children.Count; }
@@ -48,10 +34,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
-            if (index < 0 || index >= m_Children.Count)
-            {
-                throw new UnityException("Transform child out of bounds");
-            }
             return m_Children[index];
         }
 
@@ -131,14 +113,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform child in m_Children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
         private List<Transform> Siblings()
         {
             if (m_Parent != null)
@@ -146,17 +120,6 @@ namespace UnityEngine
                 return m_Parent.m_Children;
             }
             return null;
-        }
-
-        public int GetSiblingIndex()
-        {
-            List<Transform> siblings = Siblings();
-            if (siblings != null)
-            {
-                return EngineHost.IndexOfRef(siblings, this);
-            }
-            int i = EngineHost.IndexOfRef(EngineHost.s_Roots, m_GameObject);
-            return i < 0 ? 0 : i;
         }
 
         public void SetSiblingIndex(int index)
@@ -171,11 +134,6 @@ namespace UnityEngine
             {
                 EngineHost.s_Roots.Insert(Mathf.Clamp(index, 0, EngineHost.s_Roots.Count), m_GameObject);
             }
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         public void SetAsLastSibling()
@@ -242,11 +200,6 @@ namespace UnityEngine
             return null;
         }
 
-        public IEnumerator GetEnumerator()
-        {
-            return m_Children.ToArray().GetEnumerator();
-        }
-
         // ---- local values ----
 
         public Vector3 localPosition
@@ -263,7 +216,6 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles
         {
-            get { return m_LocalRotation.eulerAngles; }
             set { m_LocalRotation = Quaternion.Euler(value); }
         }
 
@@ -287,12 +239,6 @@ namespace UnityEngine
             set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
@@ -303,11 +249,6 @@ namespace UnityEngine
             return position + rotation * Vector3.Scale(lossyScale, p);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 local = Quaternion.Inverse(rotation) * (p - position);
@@ -315,34 +256,9 @@ namespace UnityEngine
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(new Vector3(x, y, z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position = position + TransformDirection(translation);
-        }
-
         public void Rotate(Vector3 eulers)
         {
             m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle));
         }
 
         private static float Div(float a, float b)

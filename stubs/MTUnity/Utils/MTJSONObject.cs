@@ -122,38 +122,23 @@ namespace MTUnity.Utils
             get { return _kind == Kind.List ? _list[index] : null; }
         }
 
-        public MTJSONObject this[string key]
-        {
-            get { return Get(key); }
-            set { Put(key, value ?? CreateNull()); }
-        }
-
         // ---- dict: Add / Set ----
 
         public void Add(string key, int value) { Put(key, CreateValue((long)value)); }
         public void Add(string key, long value) { Put(key, CreateValue(value)); }
         public void Add(string key, double value) { Put(key, CreateValue(value)); }
-        public void Add(string key, float value) { Put(key, CreateValue(FloatToDouble(value))); }
         public void Add(string key, bool value) { Put(key, CreateValue(value)); }
         public void Add(string key, string value) { Put(key, CreateValue(value)); }
         public void Add(string key, MTJSONObject value) { Put(key, value ?? CreateNull()); }
 
         public void Set(string key, int value) { Add(key, value); }
         public void Set(string key, long value) { Add(key, value); }
-        public void Set(string key, double value) { Add(key, value); }
-        public void Set(string key, float value) { Add(key, value); }
         public void Set(string key, bool value) { Add(key, value); }
-        public void Set(string key, string value) { Add(key, value); }
         public void Set(string key, MTJSONObject value) { Add(key, value); }
 
         // ---- list: Add ----
 
         public void Add(int value) { Append(CreateValue((long)value)); }
-        public void Add(long value) { Append(CreateValue(value)); }
-        public void Add(double value) { Append(CreateValue(value)); }
-        public void Add(float value) { Append(CreateValue(FloatToDouble(value))); }
-        public void Add(bool value) { Append(CreateValue(value)); }
-        public void Add(string value) { Append(CreateValue(value)); }
         public void Add(MTJSONObject value) { Append(value ?? CreateNull()); }
 
         private void Put(string key, MTJSONObject value)
@@ -193,16 +178,6 @@ namespace MTUnity.Utils
             _list.Add(value);
         }
 
-        private static double FloatToDouble(float value)
-        {
-            // Keeps the float's shortest text (0.1f stays 0.1 rather than 0.10000000149).
-            if (float.IsNaN(value) || float.IsInfinity(value))
-            {
-                return value;
-            }
-            return double.Parse(value.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
-        }
-
         // ---- getters ----
 
         /// <summary>The value under key, or null when the key is missing or this is not a dict.</summary>
@@ -236,12 +211,6 @@ namespace MTUnity.Utils
         {
             double value;
             return TryGetDouble(Get(key), out value) ? value : defaultValue;
-        }
-
-        public float GetFloat(string key, float defaultValue = 0f)
-        {
-            double value;
-            return TryGetDouble(Get(key), out value) ? (float)value : defaultValue;
         }
 
         public bool GetBool(string key, bool defaultValue = false)

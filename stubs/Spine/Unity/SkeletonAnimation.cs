@@ -32,11 +32,6 @@ namespace Spine.Unity
             }
         }
 
-        public SkeletonData SkeletonData
-        {
-            get { return Skeleton.Data; }
-        }
-
         public bool loop
         {
             get { return m_Loop; }

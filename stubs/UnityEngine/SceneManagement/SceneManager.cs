@@ -2,30 +2,18 @@
 namespace UnityEngine.SceneManagement
 {
     /// <summary>
-    /// Scenes are not written; the game's code builds each scene's root object itself, so this only
-    /// keeps names.
+    /// Scenes are not written; the game's code builds each scene's root object itself, so there
+    /// is no scene to find or switch to.
     /// </summary>
     public static class SceneManager
     {
-        private static Scene s_Active = new Scene("Main");
-
         public static Scene GetSceneByName(string name)
         {
-            return new Scene(name);
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return s_Active;
+            return new Scene();
         }
 
         public static bool SetActiveScene(Scene scene)
         {
-            if (!scene.IsValid())
-            {
-                return false;
-            }
-            s_Active = scene;
             return true;
         }
     }

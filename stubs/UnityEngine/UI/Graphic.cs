@@ -20,11 +20,6 @@ namespace UnityEngine.UI
             set { m_RaycastTarget = value; }
         }
 
-        public RectTransform rectTransform
-        {
-            get { return (RectTransform)transform; }
-        }
-
         public virtual void SetNativeSize()
         {
         }

@@ -5,14 +5,7 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour
     {
-        [SerializeField] private RectTransform m_Content;
         [SerializeField] private float m_VerticalNormalizedPosition = 1f;
-
-        public RectTransform content
-        {
-            get { return m_Content; }
-            set { m_Content = value; }
-        }
 
         public float verticalNormalizedPosition
         {
