@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using MTUnity.Utils;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +11,9 @@ using UnityEngine;
 public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
 {
     private readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
+    // Prefabs whose script the game reaches through the script's static instance once the prefab
+    // is instantiated: their placeholder holds that script, as the prefab would.
+    private MTJSONObject _prefabScripts;
 
     /// <summary>
     /// Where downloaded bundles are kept.
@@ -38,7 +42,17 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
         string bareName = Path.GetFileNameWithoutExtension(path);
         if (typeof(T) == typeof(GameObject))
         {
-            asset = EngineHost.CreatePlaceholder(bareName);
+            GameObject placeholder = EngineHost.CreatePlaceholder(bareName);
+            if (_prefabScripts == null)
+            {
+                _prefabScripts = GameData.Load("PrefabScripts") ?? MTJSONObject.CreateDict();
+            }
+            string script = _prefabScripts.GetString(bareName, null);
+            if (script != null)
+            {
+                placeholder.AddComponent(System.Type.GetType(script));
+            }
+            asset = placeholder;
         }
         else if (typeof(T) == typeof(Sprite))
         {
