@@ -1,66 +1,6 @@
-using MTUnity;
-
 /// <summary>
-/// Map button of the Amazon gift card promotion. It is shown while the promotion can show its gift
-/// and opens the gift box when clicked.
+/// Map button of the Amazon gift card promotion.
 /// </summary>
 public class AmazonGiftEntry : MapButtonEntry
 {
-    private bool _isShown;
-
-    protected override void Awake()
-    {
-        base.Awake();
-
-        EventManager.RegisterEvent<bool>(PromotionAmazonGift.EVENT_STATE_CHANGED, OnStateChanged);
-        UpdateView();
-    }
-
-    private void OnDestroy()
-    {
-        EventManager.UnregisterEvent<bool>(PromotionAmazonGift.EVENT_STATE_CHANGED, OnStateChanged);
-    }
-
-    /// <summary>
-    /// A hidden entry is inactive and gets no Update, so opening is heard through the state event;
-    /// the gift running out while shown is caught here.
-    /// </summary>
-    protected override void Update()
-    {
-        base.Update();
-
-        if (_isShown && !PromotionAmazonGift.Instance.CanShow)
-        {
-            UpdateView();
-        }
-    }
-
-    private void OnStateChanged(bool isOpen)
-    {
-        UpdateView();
-    }
-
-    private void UpdateView()
-    {
-        _isShown = PromotionAmazonGift.Instance.CanShow;
-        if (_isShown)
-        {
-            Show();
-        }
-        else
-        {
-            Hide(false);
-        }
-    }
-
-    public override void OnClick()
-    {
-        base.OnClick();
-
-        PromotionAmazonGift promotion = PromotionAmazonGift.Instance;
-        if (promotion.CanShow)
-        {
-            PopupPanelManager.Current.ShowAmazonGiftBox(promotion.CurrentGift, "MapButton", false);
-        }
-    }
 }
