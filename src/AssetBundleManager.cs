@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using MTUnity.Utils;
 using UnityEngine;
 
@@ -11,9 +12,9 @@ using UnityEngine;
 public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
 {
     private readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
-    // Prefabs whose script the game reaches through the script's static instance once the prefab
-    // is instantiated: their placeholder holds that script, as the prefab would.
-    private MTJSONObject _prefabScripts;
+    // What the art's prefabs hold that the game relies on: the script it reaches through the
+    // script's static instance or indexes fields of, and how many items its arrays hold.
+    private MTJSONObject _prefabs;
 
     /// <summary>
     /// Where downloaded bundles are kept.
@@ -43,14 +44,14 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
         if (typeof(T) == typeof(GameObject))
         {
             GameObject placeholder = EngineHost.CreatePlaceholder(bareName);
-            if (_prefabScripts == null)
+            if (_prefabs == null)
             {
-                _prefabScripts = GameData.Load("PrefabScripts") ?? MTJSONObject.CreateDict();
+                _prefabs = GameData.Load("Prefabs") ?? MTJSONObject.CreateDict();
             }
-            string script = _prefabScripts.GetString(bareName, null);
-            if (script != null)
+            MTJSONObject prefab = _prefabs.Get(bareName);
+            if (prefab != null)
             {
-                placeholder.AddComponent(System.Type.GetType(script));
+                FillPrefab(placeholder, prefab);
             }
             asset = placeholder;
         }
@@ -64,6 +65,28 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
         }
         _loaded[key] = asset;
         return (T)asset;
+    }
+
+    private static void FillPrefab(GameObject placeholder, MTJSONObject prefab)
+    {
+        Component script = placeholder.AddComponent(System.Type.GetType(prefab.GetString("script")));
+        MTJSONObject arrays = prefab.Get("arrays");
+        if (arrays == null)
+        {
+            return;
+        }
+        foreach (KeyValuePair<string, MTJSONObject> item in arrays.dict)
+        {
+            FieldInfo field = script.GetType().GetField(item.Key, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            System.Type itemType = field.FieldType.GetElementType();
+            System.Array items = System.Array.CreateInstance(itemType, arrays.GetInt(item.Key));
+            for (int i = 0; i < items.Length; i++)
+            {
+                GameObject child = placeholder.transform.Find(item.Key + i).gameObject;
+                items.SetValue(itemType == typeof(GameObject) ? (object)child : child.GetComponent(itemType), i);
+            }
+            field.SetValue(script, items);
+        }
     }
 
     public bool HasMissingAssets(bool isActivity, params string[] abNames)
