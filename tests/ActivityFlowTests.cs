@@ -35,6 +35,20 @@ public class ActivityFlowTests : TestEnv
     }
 
     [Fact]
+    public void RunningActivityPlaysItsCutsceneThenShowsItsPanelOnMapEntry()
+    {
+        UseServerData(FoodTruck);
+        StartGame().SaveData();
+        UnityEngine.EngineHost.Reset();
+
+        StartGame();
+        RunFrames(10);
+
+        Assert.True(ActivityManager.Instance.GetUserModel(ActivityType.DailyEvent_FoodTruck_A).isOpenCutsceneFinished);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<FoodTruckActivityMainUI>());
+    }
+
+    [Fact]
     public void NoServerDataStartsNoActivity()
     {
         StartGame();
