@@ -4,7 +4,9 @@ using Xunit;
 
 public class ActivityFlowTests : TestEnv
 {
-    private const string FoodTruck = "{\"activities\":[{\"activityID\":101,\"type\":\"DailyEvent_FoodTruck_A\",\"level\":0,\"startAt\":1700000000,\"endAt\":4102444800,\"duration\":1440,\"task\":\"\"}]}";
+    private const string FoodTruckEntry = "{\"activityID\":101,\"type\":\"DailyEvent_FoodTruck_A\",\"level\":0,\"startAt\":1700000000,\"endAt\":4102444800,\"duration\":1440,\"task\":\"\"}";
+    private const string SaveMoneyEntry = "{\"activityID\":102,\"type\":\"DailyEvent_SaveMoney\",\"startAt\":1700000000,\"endAt\":4102444800,\"duration\":-1}";
+    private const string FoodTruck = "{\"activities\":[" + FoodTruckEntry + "]}";
 
     [Fact]
     public void ServerActivityStartsAndIsSaved()
@@ -35,17 +37,31 @@ public class ActivityFlowTests : TestEnv
     }
 
     [Fact]
-    public void RunningActivityPlaysItsCutsceneThenShowsItsPanelOnMapEntry()
+    public void StartedActivityPlaysItsCutsceneThenShowsItsPanel()
     {
         UseServerData(FoodTruck);
-        StartGame().SaveData();
-        UnityEngine.EngineHost.Reset();
-
         StartGame();
         RunFrames(10);
 
         Assert.True(ActivityManager.Instance.GetUserModel(ActivityType.DailyEvent_FoodTruck_A).isOpenCutsceneFinished);
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<FoodTruckActivityMainUI>());
+    }
+
+    [Fact]
+    public void NextActivityShowsOnlyOnceThePanelBeforeItCloses()
+    {
+        UseServerData("{\"activities\":[" + FoodTruckEntry + "," + SaveMoneyEntry + "]}");
+        StartGame();
+        RunFrames(10);
+        FoodTruckActivityMainUI foodTruck = UnityEngine.Object.FindObjectOfType<FoodTruckActivityMainUI>();
+        Assert.NotNull(foodTruck);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<SaveMoneyActivityBox>());
+
+        foodTruck.ClosePanel();
+        RunFrames(10);
+
+        Assert.Null(UnityEngine.Object.FindObjectOfType<FoodTruckActivityMainUI>());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<SaveMoneyActivityBox>());
     }
 
     [Fact]

@@ -6,13 +6,12 @@ public class PurchaseTests : TestEnv
 {
     private const string SaveMoney = "{\"activities\":[{\"activityID\":102,\"type\":\"DailyEvent_SaveMoney\",\"level\":0,\"startAt\":1700000000,\"endAt\":4102444800,\"duration\":-1,\"task\":\"\"}]}";
 
-    // The piggy bank starts on the first launch and opens its box at the next map entry.
+    // The piggy bank starts once the server lists it and opens its box on the map by itself.
     private SaveMoneyActivityBox OpenPiggyBank()
     {
         UseServerData(SaveMoney);
-        StartGame().SaveData();
-        EngineHost.Reset();
         StartGame();
+        RunFrames(10);
         SaveMoneyActivityBox box = Object.FindObjectOfType<SaveMoneyActivityBox>();
         Assert.NotNull(box);
         return box;

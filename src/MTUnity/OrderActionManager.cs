@@ -4,11 +4,12 @@ using UnityEngine;
 namespace MTUnity
 {
     /// <summary>
-    /// Runs the registered actions one after another on the map. Each map entry
-    /// (HopEnvController.AfterEnterMapAnimEvent) starts a pass that asks every action's Execute in
-    /// registration order. An action that returns true showed something: the pass waits until no
-    /// popup panel is open and no blocking cutscene plays, then goes on. An action stays
-    /// registered until it unregisters itself.
+    /// Runs the registered actions on the map, from the map entry (HopEnvController.
+    /// AfterEnterMapAnimEvent) until the map is left. Each frame it asks the actions' Execute in
+    /// registration order; false moves on to the next. An action that returns true showed
+    /// something: the queue waits until no popup panel is open and no blocking cutscene plays,
+    /// then asks again from the first action. An action stays registered, and so is asked again,
+    /// until it unregisters itself.
     /// </summary>
     public static class OrderActionManager
     {
@@ -45,8 +46,9 @@ namespace MTUnity
         private class Runner : MonoBehaviour
         {
             private readonly List<IOrderAction> _actions = new List<IOrderAction>();
-            // Index of the next action to ask in the running pass; -1 when no pass runs.
-            private int _next = -1;
+            private bool _running = false;
+            // Index of the action being asked; an action that unregisters leaves the next one in turn.
+            private int _next = 0;
             private bool _waiting = false;
 
             private void Awake()
@@ -82,7 +84,7 @@ namespace MTUnity
                     return;
                 }
                 _actions.RemoveAt(index);
-                if (index < _next)
+                if (index <= _next)
                 {
                     _next--;
                 }
@@ -91,18 +93,19 @@ namespace MTUnity
             private void StartPass()
             {
                 // Runs from the next Update, once the map has registered its actions.
-                _next = 0;
+                _running = true;
             }
 
             private void Update()
             {
-                if (_next < 0)
+                if (!_running)
                 {
                     return;
                 }
                 if (!IsOnMap())
                 {
-                    EndPass();
+                    _running = false;
+                    _waiting = false;
                     return;
                 }
                 if (_waiting)
@@ -113,23 +116,14 @@ namespace MTUnity
                     }
                     _waiting = false;
                 }
-                while (_next >= 0 && _next < _actions.Count)
+                for (_next = 0; _next < _actions.Count; _next++)
                 {
-                    IOrderAction action = _actions[_next];
-                    _next++;
-                    if (action.Execute())
+                    if (_actions[_next].Execute())
                     {
                         _waiting = true;
                         return;
                     }
                 }
-                EndPass();
-            }
-
-            private void EndPass()
-            {
-                _next = -1;
-                _waiting = false;
             }
 
             private static bool IsOnMap()
