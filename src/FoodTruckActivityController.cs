@@ -164,8 +164,8 @@ public class FoodTruckActivityController : ActivityController
 			List<SystemAwardItem> trackRewards = new List<SystemAwardItem>();
 			int min = (int)StartPropType.Stripe;
 			int max = (int)StartPropType.ColorBomb;
-			// Random.Range(int, int) excludes its upper bound, so the +1 lets Wrapped be drawn.
-			// Every value from Color to Wrapped is a candidate.
+			// Random.Range(int, int) excludes its upper bound, so the +1 lets ColorBomb be drawn.
+			// Every value from Stripe to ColorBomb is a candidate.
 			StartPropType randomStartPropType = (StartPropType)Random.Range (min, max + 1);
 			trackRewards.Add(AddStartProp (randomStartPropType, 1));
 			trackRewards.Add(AddUnlimitEnergy(3600));

@@ -191,6 +191,15 @@ public class UserModel
                 json.Add(model.GetMainKey(), data);
             }
         }
+        // The daily coin sale keeps its state among the user's own keys.
+        MTJSONObject daily = CurrUser ? PromotionDaily.Instance.SerializeToJson(type) : null;
+        if (daily != null)
+        {
+            foreach (KeyValuePair<string, MTJSONObject> item in daily.dict)
+            {
+                json.Add(item.Key, item.Value);
+            }
+        }
         return json;
     }
 
@@ -217,6 +226,10 @@ public class UserModel
             {
                 model.Reset();
             }
+        }
+        if (CurrUser)
+        {
+            PromotionDaily.Instance.DeserializeFromJson(json, type);
         }
         if (type == UserDataDeserializeType.ServerOverride)
         {
