@@ -55,6 +55,8 @@ public class GameManager : Singleton<GameManager>
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
+        // The first scene holds the error reporter beside this object.
+        new GameObject("UnityPerformanceHelper").AddComponent<UnityPerformanceHelper>();
     }
 
     private void Start()

@@ -1,5 +1,8 @@
 // Plain stand-in for the engine's UnityEngine.Debug: one line per message on standard output.
 using System;
+using System.Diagnostics;
+using System.Reflection;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -22,7 +25,22 @@ namespace UnityEngine
         private static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
-            Emit(type, text, string.Empty);
+            Emit(type, text, type == LogType.Error ? CallerStackTrace() : string.Empty);
+        }
+
+        // The caller's frames as the engine writes them, one "Class:Method ()" a line.
+        private static string CallerStackTrace()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (StackFrame frame in new StackTrace(3).GetFrames())
+            {
+                MethodBase method = frame.GetMethod();
+                if (method != null && method.DeclaringType != null)
+                {
+                    sb.Append(method.DeclaringType.FullName).Append(':').Append(method.Name).Append(" ()\n");
+                }
+            }
+            return sb.ToString();
         }
 
         private static void Emit(LogType type, string condition, string stackTrace)
