@@ -65,6 +65,21 @@ public class ActivityFlowTests : TestEnv
     }
 
     [Fact]
+    public void SavedActivityRunsAgainWhenTheServerCannotBeReached()
+    {
+        UseServerData(FoodTruck);
+        StartGame().SaveData();
+        UnityEngine.EngineHost.Reset();
+        GameServer.GameServerStandIn.DataFile = null;
+
+        StartGame();
+
+        IActivityController controller = ActivityManager.Instance.GetController(ActivityType.DailyEvent_FoodTruck_A);
+        Assert.Equal(ActivityStatus.Started, controller.GetActivityStatus());
+        Assert.True(controller.GetUserModel().isOpenCutsceneFinished);
+    }
+
+    [Fact]
     public void NoServerDataStartsNoActivity()
     {
         StartGame();
