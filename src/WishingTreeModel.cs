@@ -1,48 +1,10 @@
-using MTUnity.Utils;
-
 /// <summary>
-/// The user's wishing tree, which serves a part of the game outside this project. It keeps
-/// the data the save holds under "wishingTree" and writes it back unchanged.
+/// The user's wishing tree, which serves a part of the game outside this project.
 /// </summary>
-public class WishingTreeModel : IDataModel
+public class WishingTreeModel : KeptDataModel
 {
-    private UserModel _user;
-    private MTJSONObject _data = MTJSONObject.CreateDict();
-
-    public void SetUserModel(UserModel user)
-    {
-        _user = user;
-    }
-
-    public MTJSONObject SerializeToJson(UserDataSerializeType type)
-    {
-        return _data;
-    }
-
-    public void DeserializeFromJson(MTJSONObject jsonData, UserDataDeserializeType type)
-    {
-        if (jsonData != null)
-        {
-            _data = jsonData;
-        }
-    }
-
-    public void Reset()
-    {
-        _data = MTJSONObject.CreateDict();
-    }
-
-    public string GetMainKey()
+    public override string GetMainKey()
     {
         return "wishingTree";
-    }
-
-    public DataModelPriority GetPriority()
-    {
-        return DataModelPriority.Low;
-    }
-
-    public void ChangeUID()
-    {
     }
 }
