@@ -62,6 +62,7 @@ public class GameManager : Singleton<GameManager>
     private void Start()
     {
         LoadData();
+        IAPConfig.Current.RegisterProducts();
         ActivityManager activityManager = ActivityManager.Instance;
         PromotionManager.Instance.Init();
         activityManager.OnGameInited();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MTUnity.Purchase;
 using MTUnity.Utils;
 
 /// <summary>
@@ -34,7 +35,19 @@ public class IAPConfig
             IAPItem item = new IAPItem();
             item.iapID = json[i].GetString("iapID", string.Empty);
             item.iapKey = json[i].GetString("iapKey", string.Empty);
+            item.price = json[i].GetString("price", string.Empty);
             _items.Add(item);
+        }
+    }
+
+    /// <summary>
+    /// Registers the products with the store, which then knows each one's local price.
+    /// </summary>
+    public void RegisterProducts()
+    {
+        foreach (IAPItem item in _items)
+        {
+            MTPurchaseManager.Instance.SetPriceOfItem(item.iapID, item.price);
         }
     }
 

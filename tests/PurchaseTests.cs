@@ -24,6 +24,13 @@ public class PurchaseTests : TestEnv
     }
 
     [Fact]
+    public void BoxShowsTheStorePriceOfItsProduct()
+    {
+        SaveMoneyActivityBox box = OpenPiggyBank();
+        Assert.Equal("$4.99", box.transform.Find("_buyBlueText").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    [Fact]
     public void StoreAnswersUnpaidAndTheBoxStaysOpen()
     {
         SaveMoneyActivityBox box = OpenPiggyBank();

@@ -1,6 +1,8 @@
 // Working replacement of the company framework's MTPurchaseManager, written from its callers.
 // Billing stand-in: there is no store here, so every purchase is answered unpaid (Failed); only a
-// test's own call (AnswerPaidForTest = true) makes it answer paid.
+// test's own call (AnswerPaidForTest = true) makes it answer paid. A store gives the local price of
+// each product the game registered: SetPriceOfItem is the stand-in member the game's start hands
+// its configured prices to.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,16 +30,24 @@ namespace MTUnity.Purchase
         }
 
         private readonly List<Pending> _pending = new List<Pending>();
+        private readonly Dictionary<string, string> _prices = new Dictionary<string, string>();
 
         static MTPurchaseManager()
         {
             EngineHost.Resetting += () => AnswerPaidForTest = false;
         }
 
-        /// <summary>The store has no prices here, so every item reads "-".</summary>
+        /// <summary>Stand-in member: the local price the store gives for a registered product.</summary>
+        public void SetPriceOfItem(string iapId, string price)
+        {
+            _prices[iapId] = price;
+        }
+
+        /// <summary>The registered product's price; "-" for a product the store does not know.</summary>
         public string PriceStringOfItem(string iapId)
         {
-            return NoPriceText;
+            string price;
+            return iapId != null && _prices.TryGetValue(iapId, out price) && !string.IsNullOrEmpty(price) ? price : NoPriceText;
         }
 
         /// <summary>
