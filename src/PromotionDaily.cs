@@ -415,7 +415,7 @@ public class PromotionDaily : IPromotion
             return;
         }
 
-        // Only Default data is read. A missing or non-dictionary gift entry clears that field.
+        // Only Local data is read. A missing or non-dictionary gift entry clears that field.
         if (type == UserDataDeserializeType.Local)
         {
             _nextGiftTime = curJson.GetLong("DiamondGift_NextGiftTime");
@@ -466,7 +466,7 @@ public class PromotionDaily : IPromotion
             jsonData.Set("DiamondGift_lastGiftTime", _lastGiftTime);
             return jsonData;
         }
-        // Types other than Default produce no data.
+        // Types other than Local produce no data.
         return null;
     }
 
