@@ -31,6 +31,19 @@ public class GameObjectPoolManager : MonoBehaviour
         return false;
     }
 
+    /// <summary>
+    /// Enters a place: its pools are sized again when the place changes, or when the same place
+    /// must be refreshed; otherwise the sizes stay as they are.
+    /// </summary>
+    public void SwitchPlace(PoolPlace place)
+    {
+        if (place != _curPlace || ForceRefreshReloadCurScene())
+        {
+            _curPlace = place;
+            DynamicConfigPool();
+        }
+    }
+
     protected PoolObjConfig[] GetConfig(PoolPlace place)
     {
         List<PoolObjConfig> result = new List<PoolObjConfig>();
