@@ -57,6 +57,7 @@ public class GameManager : Singleton<GameManager>
         DontDestroyOnLoad(gameObject);
         // The first scene holds the error reporter beside this object.
         new GameObject("UnityPerformanceHelper").AddComponent<UnityPerformanceHelper>();
+        new GameObject("HopPoolsManager").AddComponent<HopPoolsManager>().poolConfigs = PoolObjConfig.LoadAll();
     }
 
     private void Start()
@@ -108,6 +109,7 @@ public class GameManager : Singleton<GameManager>
             _lastSceneType = _currSceneType;
         }
         _currSceneType = SceneType.MapScene;
+        FindObjectOfType<GameObjectPoolManager>().SwitchPlace(PoolPlace.Map);
         if (UserInfo.Current == null)
         {
             Instantiate(AssetBundleManager.Instance.LoadAsset<GameObject>("UserInfo")).GetComponent<UserInfo>();
