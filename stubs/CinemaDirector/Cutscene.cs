@@ -5,8 +5,9 @@ using UnityEngine;
 namespace CinemaDirector
 {
     /// <summary>
-    /// There is no timeline here: a played cutscene finishes in its first Update of a later frame
-    /// and then raises Finished.
+    /// There is no timeline here: a played cutscene plays through in its first Update of a later
+    /// frame, calling Execute by name on the behaviours of its object and children that have one, in
+    /// hierarchy order, and then raises Finished; a stopped one runs none.
     /// </summary>
     public class Cutscene : MonoBehaviour
     {
@@ -38,6 +39,10 @@ namespace CinemaDirector
         private void Finish()
         {
             m_Playing = false;
+            foreach (MonoBehaviour step in GetComponentsInChildren<MonoBehaviour>())
+            {
+                EngineMessages.SendByName(step, "Execute");
+            }
             Action handler = Finished;
             if (handler != null)
             {
