@@ -30,10 +30,11 @@ public class GameManager : Singleton<GameManager>
         get { return _lastSceneType; }
     }
 
-    // Level play is outside this part: no level is running, so there is no level status.
+    // The status of the level entered last through GotoLevelScene.
+    private LevelStatus _currLevelStatus;
     public LevelStatus CurrLevelStatus
     {
-        get { return null; }
+        get { return _currLevelStatus; }
     }
 
     public int currLevel
@@ -99,6 +100,10 @@ public class GameManager : Singleton<GameManager>
     /// </summary>
     public void GotoMapScene()
     {
+        if (LevelController.Current != null)
+        {
+            Destroy(LevelController.Current.gameObject);
+        }
         if (HopEnvController.Current != null)
         {
             Destroy(HopEnvController.Current.gameObject);
@@ -144,6 +149,30 @@ public class GameManager : Singleton<GameManager>
     public bool isLauncherScene()
     {
         return _currSceneType == SceneType.LauncherScene;
+    }
+
+    /// <summary>
+    /// Enters the level scene to play the level of status: the map is left as GotoMapScene leaves
+    /// it, and the scene's root object is the one holding LevelController. Level play itself is
+    /// its caller's.
+    /// </summary>
+    public void GotoLevelScene(LevelStatus status)
+    {
+        if (HopEnvController.Current != null)
+        {
+            Destroy(HopEnvController.Current.gameObject);
+        }
+        if (LevelController.Current != null)
+        {
+            Destroy(LevelController.Current.gameObject);
+        }
+        if (_currSceneType != SceneType.None)
+        {
+            _lastSceneType = _currSceneType;
+        }
+        _currSceneType = SceneType.LevelScene;
+        _currLevelStatus = status;
+        new GameObject(SceneType.LevelScene.ToString()).AddComponent<LevelController>();
     }
 
     /// <summary>

@@ -193,9 +193,22 @@ public class PopupPanelManager : MonoBehaviour
         HidePanel(panel);
     }
 
+    public void ShowMorePropBuyBox(PropBuyInfo info)
+    {
+        ShowPanel<MorePropBuyPanel>("MorePropBuyPanel", info, PopupPanelType.PropBuyBox);
+    }
+
     public void HideMorePropBuyBox(MorePropBuyPanel panel, PropBuyInfo info, PopupPanelWayType wayType, PopupPanelCloseType closeType)
     {
         HidePanel(panel, wayType);
+    }
+
+    /// <summary>
+    /// url is the tutorial video the panel plays.
+    /// </summary>
+    public void ShowObstaclesIntroducePanel(string url)
+    {
+        ShowPanel<ObstaclesIntroducePanel>("ObstaclesIntroducePanel", url, PopupPanelType.ObstaclesIntroducePanel);
     }
 
     public void HideObstaclesIntroducePanel(ObstaclesIntroducePanel panel)
@@ -224,6 +237,11 @@ public class PopupPanelManager : MonoBehaviour
     public void HideUserSyncConfirmBox(UserSyncConfirmBox panel)
     {
         HidePanel(panel);
+    }
+
+    public void ShowVideoAdsRewardBox()
+    {
+        ShowPanel<VideoAdsRewardBox>("VideoAdsRewardBox", null, PopupPanelType.VideoAdsRewardBox);
     }
 
     public void HideVideoAdsRewardBox(VideoAdsRewardBox panel)
