@@ -100,19 +100,7 @@ public class GameManager : Singleton<GameManager>
     /// </summary>
     public void GotoMapScene()
     {
-        if (LevelController.Current != null)
-        {
-            Destroy(LevelController.Current.gameObject);
-        }
-        if (HopEnvController.Current != null)
-        {
-            Destroy(HopEnvController.Current.gameObject);
-        }
-        if (_currSceneType != SceneType.None)
-        {
-            _lastSceneType = _currSceneType;
-        }
-        _currSceneType = SceneType.MapScene;
+        LeaveScene(SceneType.MapScene);
         if (UserInfo.Current == null)
         {
             Instantiate(AssetBundleManager.Instance.LoadAsset<GameObject>("UserInfo")).GetComponent<UserInfo>();
@@ -158,6 +146,14 @@ public class GameManager : Singleton<GameManager>
     /// </summary>
     public void GotoLevelScene(LevelStatus status)
     {
+        LeaveScene(SceneType.LevelScene);
+        _currLevelStatus = status;
+        new GameObject(SceneType.LevelScene.ToString()).AddComponent<LevelController>();
+    }
+
+    // Destroys the root object of the scene being left and records it as the last scene.
+    private void LeaveScene(SceneType next)
+    {
         if (HopEnvController.Current != null)
         {
             Destroy(HopEnvController.Current.gameObject);
@@ -170,9 +166,7 @@ public class GameManager : Singleton<GameManager>
         {
             _lastSceneType = _currSceneType;
         }
-        _currSceneType = SceneType.LevelScene;
-        _currLevelStatus = status;
-        new GameObject(SceneType.LevelScene.ToString()).AddComponent<LevelController>();
+        _currSceneType = next;
     }
 
     /// <summary>
