@@ -10,7 +10,14 @@ public class UserInfoParams
     public bool showGoldPlus { get; private set; }
     public bool showStar { get; set; }
 
-    public UserInfoParams(bool showHeart, bool showHeartPlus = false, bool showGold = false, bool showGoldPlus = false, bool showStar = false)
+    /// <summary>
+    /// One flag for all five items.
+    /// </summary>
+    public UserInfoParams(bool show) : this(show, show, show, show, show)
+    {
+    }
+
+    public UserInfoParams(bool showHeart, bool showHeartPlus, bool showGold, bool showGoldPlus, bool showStar)
     {
         this.showHeart = showHeart;
         this.showHeartPlus = showHeartPlus;
