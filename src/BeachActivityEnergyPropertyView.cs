@@ -10,8 +10,6 @@ using MTUnity.Utils;
 /// </summary>
 public class BeachActivityEnergyPropertyView : EnergyPropertyBaseView
 {
-    public Text label;
-
     protected override void Awake()
     {
         base.Awake();

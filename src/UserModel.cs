@@ -38,6 +38,19 @@ public class UserModel
         get { return _cash; }
     }
 
+    public int Energy
+    {
+        get { return _energy; }
+    }
+
+    /// <summary>
+    /// Seconds of unlimited energy left, 0 when none runs.
+    /// </summary>
+    public int UnlimitEnergyLeftTime
+    {
+        get { return (int)Math.Max(0, _unlimitEnergyEndTime - TimeUtil.GetUTCTimestamp(true)); }
+    }
+
     /// <summary>
     /// The coins the user holds; there is no bonus cash on top of them here, so it equals Cash.
     /// </summary>
