@@ -83,7 +83,7 @@ public static class Program
     {
         if (parts.Length < 3)
         {
-            Console.WriteLine("usage: send <object path> <method>");
+            Console.WriteLine("usage: send <object path> <method> [argument]");
             return;
         }
         GameObject target = GameObject.Find(parts[1]);
@@ -92,7 +92,10 @@ public static class Program
             Console.WriteLine("no active object at " + parts[1]);
             return;
         }
-        target.SendMessage(parts[2]);
+        if (parts.Length > 3)
+            target.SendMessage(parts[2], parts[3]);
+        else
+            target.SendMessage(parts[2]);
         RunFor(FrameStep);
     }
 

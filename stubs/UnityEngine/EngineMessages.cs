@@ -27,7 +27,7 @@ namespace UnityEngine
         }
 
         private static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
-        private static readonly Dictionary<(Type, string), MethodInfo> s_ByName = new Dictionary<(Type, string), MethodInfo>();
+        private static readonly Dictionary<(Type, string, int), MethodInfo> s_ByName = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal static Messages For(Type type)
         {
@@ -82,10 +82,10 @@ namespace UnityEngine
             return null;
         }
 
-        private static MethodInfo FindByName(Type type, string name)
+        private static MethodInfo FindByName(Type type, string name, int argCount)
         {
             MethodInfo mi;
-            var key = (type, name);
+            var key = (type, name, argCount);
             if (s_ByName.TryGetValue(key, out mi))
             {
                 return mi;
@@ -96,7 +96,7 @@ namespace UnityEngine
                 foreach (MethodInfo candidate in t.GetMethods(Flags))
                 {
                     if (candidate.Name == name && !candidate.IsGenericMethodDefinition
-                        && candidate.GetParameters().Length == 0)
+                        && candidate.GetParameters().Length == argCount)
                     {
                         mi = candidate;
                         break;
@@ -119,12 +119,24 @@ namespace UnityEngine
         /// <summary>SendMessage: calls a no-argument method by name; false when there is none.</summary>
         internal static bool SendByName(MonoBehaviour target, string name)
         {
-            MethodInfo mi = FindByName(target.GetType(), name);
+            MethodInfo mi = FindByName(target.GetType(), name, 0);
             if (mi == null)
             {
                 return false;
             }
             Call(target, mi);
+            return true;
+        }
+
+        /// <summary>SendMessage with a value: a one-parameter method gets it, a no-argument one ignores it.</summary>
+        internal static bool SendByName(MonoBehaviour target, string name, object value)
+        {
+            MethodInfo mi = FindByName(target.GetType(), name, 1);
+            if (mi == null)
+            {
+                return SendByName(target, name);
+            }
+            Call(target, mi, value);
             return true;
         }
     }

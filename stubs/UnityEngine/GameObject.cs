@@ -222,6 +222,17 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
+            Send(methodName, false, null);
+        }
+
+        /// <summary>A receiver may take the value or have no parameters.</summary>
+        public void SendMessage(string methodName, object value)
+        {
+            Send(methodName, true, value);
+        }
+
+        private void Send(string methodName, bool hasValue, object value)
+        {
             if (m_Destroyed || !activeInHierarchy)
             {
                 return;
@@ -233,7 +244,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (EngineMessages.SendByName(mb, methodName))
+                if (hasValue ? EngineMessages.SendByName(mb, methodName, value) : EngineMessages.SendByName(mb, methodName))
                 {
                     received = true;
                 }
