@@ -62,6 +62,8 @@ public class GameManager : Singleton<GameManager>
     private void Start()
     {
         LoadData();
+        // The first scene holds the popup manager's object.
+        _ = PopupPanelManager.Current;
         ActivityManager activityManager = ActivityManager.Instance;
         PromotionManager.Instance.Init();
         activityManager.OnGameInited();

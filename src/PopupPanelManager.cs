@@ -231,6 +231,11 @@ public class PopupPanelManager : MonoBehaviour
         HidePanel(panel);
     }
 
+    public void ShowWorldMap()
+    {
+        ShowPanel<WorldMapBox>("WorldMapBox", null, PopupPanelType.WorldMapBox);
+    }
+
     public void HideWorldMap(WorldMapBox panel, PopupPanelCloseType closeType)
     {
         HidePanel(panel);
