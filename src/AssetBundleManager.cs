@@ -13,7 +13,8 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
 {
     private readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
     // What the art's prefabs hold that the game relies on: the script it reaches through the
-    // script's static instance or indexes fields of, and how many items its arrays hold.
+    // script's static instance or indexes fields of, and how many items its arrays hold (or their
+    // names, comma-separated; counted items are named <field><i>).
     private MTJSONObject _prefabs;
 
     /// <summary>
@@ -79,10 +80,12 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
         {
             FieldInfo field = script.GetType().GetField(item.Key, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             System.Type itemType = field.FieldType.GetElementType();
-            System.Array items = System.Array.CreateInstance(itemType, arrays.GetInt(item.Key));
+            int count = arrays.GetInt(item.Key, -1);
+            string[] names = count < 0 ? arrays.GetString(item.Key).Split(',') : null;
+            System.Array items = System.Array.CreateInstance(itemType, names != null ? names.Length : count);
             for (int i = 0; i < items.Length; i++)
             {
-                GameObject child = placeholder.transform.Find(item.Key + i).gameObject;
+                GameObject child = placeholder.transform.Find(names != null ? names[i] : item.Key + i).gameObject;
                 items.SetValue(itemType == typeof(GameObject) ? (object)child : child.GetComponent(itemType), i);
             }
             field.SetValue(script, items);
