@@ -65,6 +65,8 @@ public class GameManager : Singleton<GameManager>
     {
         LoadData();
         IAPConfig.Current.RegisterProducts();
+        // The first scene holds the popup manager's object.
+        _ = PopupPanelManager.Current;
         ActivityManager activityManager = ActivityManager.Instance;
         PromotionManager.Instance.Init();
         activityManager.OnGameInited();
