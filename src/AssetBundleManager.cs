@@ -13,7 +13,8 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
 {
     private readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
     // What the art's prefabs hold that the game relies on: the script it reaches through the
-    // script's static instance or indexes fields of, and how many items its arrays hold.
+    // script's static instance or indexes fields of, how many items its arrays hold, and the
+    // timeline events of its Spine clips.
     private MTJSONObject _prefabs;
 
     /// <summary>
@@ -47,6 +48,7 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
             if (_prefabs == null)
             {
                 _prefabs = GameData.Load("Prefabs") ?? MTJSONObject.CreateDict();
+                HandClipEvents(_prefabs);
             }
             MTJSONObject prefab = _prefabs.Get(bareName);
             if (prefab != null)
@@ -86,6 +88,26 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
                 items.SetValue(itemType == typeof(GameObject) ? (object)child : child.GetComponent(itemType), i);
             }
             field.SetValue(script, items);
+        }
+    }
+
+    /// <summary>
+    /// Gives the Spine stand-in the timeline events of the prefabs' clips ("events": clip name to
+    /// its event names, space-separated); it fires them by clip name.
+    /// </summary>
+    private static void HandClipEvents(MTJSONObject prefabs)
+    {
+        foreach (MTJSONObject prefab in prefabs.dict.Values)
+        {
+            MTJSONObject events = prefab.Get("events");
+            if (events == null)
+            {
+                continue;
+            }
+            foreach (string clip in events.dict.Keys)
+            {
+                Spine.SkeletonData.AnimationEvents[clip] = events.GetString(clip).Split(' ');
+            }
         }
     }
 

@@ -1,4 +1,5 @@
-// Plain stand-in for Spine's Spine.Animation: a named animation of zero length (the art is not here).
+// Plain stand-in for Spine's Spine.Animation: a named animation whose duration reads 0 (the art is
+// not here; AnimationState counts an entry's steps in frames).
 namespace Spine
 {
     public class Animation

@@ -1,13 +1,16 @@
-// Plain stand-in for Spine's Spine.AnimationState.
+// Plain stand-in for Spine's Spine.AnimationState. Blank clips last two frames, looping or not:
+// the events on the first frame after the start, Complete on the second.
 using System.Collections.Generic;
 
 namespace Spine
 {
     /// <summary>
-    /// The art is blank, so every animation has zero length: a non-looping entry ends on the first
-    /// tick in a later frame than the one it started in (its component's next Update), firing its
-    /// registered events (SkeletonData.AnimationEvents) and Complete; then a queued entry starts.
-    /// Looping entries never complete.
+    /// The art is blank, so time is counted in frames: each step of an entry comes on its
+    /// component's first tick in a later frame than the step before. A non-looping entry fires
+    /// its clip's timeline events (SkeletonData.AnimationEvents) on the frame after it starts and
+    /// Complete on the frame after that; then a queued entry starts. A looping entry stays current
+    /// and runs each loop as long as a non-looping entry: its events, then Complete at the loop's
+    /// end, where a queued entry starts.
     /// </summary>
     public class AnimationState
     {
@@ -97,18 +100,22 @@ namespace Spine
             for (int i = 0; i < m_Tracks.Count; i++)
             {
                 TrackEntry entry = m_Tracks[i];
-                if (entry == null || entry.m_StartFrame >= frame)
+                if (entry == null || entry.m_StepFrame >= frame)
                 {
                     continue;
                 }
-                if (!entry.Loop && !entry.m_Completed)
+                entry.m_StepFrame = frame;
+                if (!entry.m_EventsFired)
                 {
-                    entry.m_Completed = true;
+                    entry.m_EventsFired = true;
                     FireEvents(entry);
-                    if (GetCurrent(i) != entry)
-                    {
-                        continue;
-                    }
+                    continue;
+                }
+                if (!entry.m_Completed)
+                {
+                    // A loop's end starts the next loop, whose events come again.
+                    entry.m_Completed = !entry.Loop;
+                    entry.m_EventsFired = !entry.Loop;
                     entry.OnComplete();
                     Complete?.Invoke(entry);
                     if (GetCurrent(i) != entry)
@@ -117,7 +124,7 @@ namespace Spine
                     }
                 }
                 TrackEntry next = entry.m_Next;
-                if (next != null && (entry.m_Completed || entry.Loop))
+                if (next != null)
                 {
                     entry.m_Next = null;
                     Begin(i, next);
@@ -127,7 +134,7 @@ namespace Spine
 
         private void Begin(int trackIndex, TrackEntry entry)
         {
-            entry.m_StartFrame = UnityEngine.Time.frameCount;
+            entry.m_StepFrame = UnityEngine.Time.frameCount;
             SetCurrent(trackIndex, entry);
         }
 

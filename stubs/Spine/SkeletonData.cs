@@ -1,13 +1,14 @@
-// Plain stand-in for Spine's Spine.SkeletonData: any animation name is found, with zero length.
+// Plain stand-in for Spine's Spine.SkeletonData: any animation name is found; the timeline events
+// of the clips are those the game hands over from its own table (the art that holds them is not here).
 using System.Collections.Generic;
 
 namespace Spine
 {
     public class SkeletonData
     {
-        /// <summary>Stand-in setting, not a Spine API: the timeline events an animation fires when it
-        /// ends, by animation name (the art that holds them is not here). Empty unless a host or test
-        /// fills it.</summary>
+        /// <summary>Stand-in setting, not a Spine API: the timeline events each clip holds, by clip
+        /// name, in the order they fire. The game's loader fills it when it reads its table of the
+        /// art; a clip not listed has none.</summary>
         public static readonly Dictionary<string, string[]> AnimationEvents = new Dictionary<string, string[]>();
 
         private readonly Dictionary<string, Animation> m_Animations = new Dictionary<string, Animation>();

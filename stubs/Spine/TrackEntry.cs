@@ -3,7 +3,9 @@ namespace Spine
 {
     public class TrackEntry
     {
-        internal int m_StartFrame;
+        // The frame of the entry's last step (its start, its events, its Complete).
+        internal int m_StepFrame;
+        internal bool m_EventsFired;
         internal bool m_Completed;
         internal TrackEntry m_Next;
 

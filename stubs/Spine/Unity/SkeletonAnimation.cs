@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Spine.Unity
 {
     /// <summary>
-    /// World skeleton: nothing is drawn; each Update ticks its AnimationState. AnimationName plays
-    /// on track 0 with the current loop setting.
+    /// World skeleton: nothing is drawn; each Update ticks its AnimationState, so switching
+    /// `enabled` off stops it. AnimationName plays on track 0 with the current loop setting.
     /// </summary>
     public class SkeletonAnimation : MonoBehaviour
     {
@@ -65,10 +65,10 @@ namespace Spine.Unity
             }
         }
 
-        /// <summary>Not a stock Spine member: switches the component (and so its ticking) on or off.</summary>
+        /// <summary>Not a stock Spine member: a check of the skeleton's drawing, and nothing is drawn
+        /// here, so it does nothing; it does not stop the skeleton (only `enabled` does).</summary>
         public void CheckEnable(bool enable)
         {
-            enabled = enable;
         }
 
         private void Initialize()
