@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,6 +11,7 @@ using UnityEngine.UI;
 /// reads typed input lines.
 ///   wait N                  run frames for N seconds
 ///   send PATH METHOD        send a message to the object at PATH, as a button would
+///   type PATH TEXT          type TEXT into the input field at PATH
 ///   pause / resume          the app goes to the background / comes back
 ///   show                    print the active objects with their texts
 ///   quit                    end
@@ -48,6 +50,9 @@ public static class Program
                     break;
                 case "send":
                     Send(parts);
+                    break;
+                case "type":
+                    Type(parts);
                     break;
                 case "pause":
                     EngineHost.SetApplicationPause(true);
@@ -93,6 +98,32 @@ public static class Program
             return;
         }
         target.SendMessage(parts[2]);
+        RunFor(FrameStep);
+    }
+
+    /// <summary>
+    /// Sets the field's text, then calls OnValueChanged(text) on the field's object and its
+    /// parents, as the listener the prefab wires to the field would be called.
+    /// </summary>
+    private static void Type(string[] parts)
+    {
+        GameObject target = parts.Length < 3 ? null : GameObject.Find(parts[1]);
+        if (target == null || target.GetComponent<InputField>() == null)
+        {
+            Console.WriteLine("usage: type <input field path> <text>");
+            return;
+        }
+        string text = string.Join(" ", parts, 2, parts.Length - 2);
+        target.GetComponent<InputField>().text = text;
+        for (Transform t = target.transform; t != null; t = t.parent)
+        {
+            foreach (MonoBehaviour mb in t.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo method = mb.GetType().GetMethod("OnValueChanged", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(string) }, null);
+                if (method != null)
+                    method.Invoke(mb, new object[] { text });
+            }
+        }
         RunFor(FrameStep);
     }
 

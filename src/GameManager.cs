@@ -63,6 +63,7 @@ public class GameManager : Singleton<GameManager>
     private void Start()
     {
         LoadData();
+        GameServerHelper.Instance.GetUserData();
         IAPConfig.Current.RegisterProducts();
         ActivityManager activityManager = ActivityManager.Instance;
         PromotionManager.Instance.Init();

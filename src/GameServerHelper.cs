@@ -140,6 +140,36 @@ public class GameServerHelper : Singleton<GameServerHelper>
         EventManager.ExecuteEvent<MTJSONObject>(VisitFinishedEvent, user != null && user.isDict ? user : MTJSONObject.CreateDict());
     }
 
+    /// <summary>
+    /// Asks for the player's own save on the server, as a login does once the user is loaded.
+    /// </summary>
+    public void GetUserData()
+    {
+        Send(GameServerRequestCmd.GetUserData, MTJSONObject.CreateDict(), OnUserData);
+    }
+
+    /// <summary>
+    /// A server save whose level, cash or stars differ from the user's, and that was not offered
+    /// before, waits for the sync choose box.
+    /// </summary>
+    private void OnUserData(int ret, GameServerRequestItem item, MTJSONObject res)
+    {
+        MTJSONObject save = ret == 0 ? res.Get("save") : null;
+        if (save == null || !save.isDict)
+        {
+            return;
+        }
+        UserModel.UpdateJson(save, UserDataDeserializeType.ServerOverride);
+        int level = save.Get("levelStatus").GetInt("level");
+        int cash = save.GetInt("cash");
+        int star = save.Get("starInfo").GetInt("base");
+        UserModel user = GameManager.Instance.User;
+        if ((level != user.CurrMaxLevel + 1 || cash != user.Cash || star != user.StarInfo.Star) && UserSyncChooseBox.CheckCanSync(level, cash, star))
+        {
+            UserSyncChooseBox.UpdateCacheServerJS(save);
+        }
+    }
+
     private void Send(GameServerRequestCmd cmd, MTJSONObject message, GameServerRequestItem.ItemRequestResult callBack)
     {
         GameServerRequestItem item = new GameServerRequestItem(new GameServerRequestBaseItem(cmd, message.ToString()));

@@ -77,6 +77,7 @@ public enum GameServerRequestCmd {
     GetEventCRobotsInfo,
     GetFriendList,
     Visit,
+    GetUserData,
 };
 public enum HopEnvStatus {
     None,

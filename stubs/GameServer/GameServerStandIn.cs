@@ -18,7 +18,8 @@ namespace GameServer
     ///                     "endAt": secs, ...the rest of the activity's config... } ],
     ///   "friends": [ { "id": "...", "types": ["MM"] } ],
     ///   "users": { "&lt;id&gt;": { ...a user save... } },
-    ///   "robots": [ { "name": "...", "headIcon": "...", "score": 0 } ]
+    ///   "robots": [ { "name": "...", "headIcon": "...", "score": 0 } ],
+    ///   "save": { ...the player's own save, as a user save... }
     /// }
     /// Every key is optional; a missing list answers as empty.
     /// </summary>
@@ -47,6 +48,8 @@ namespace GameServer
                     return ListReply("friends", List(data, "friends"));
                 case "Visit":
                     return Visit(data, request.GetString("vid", string.Empty));
+                case "GetUserData":
+                    return SaveReply(data.Get("save"));
                 default:
                     return Error();
             }
@@ -155,6 +158,17 @@ namespace GameServer
             MTJSONObject copy = MTJSON.Deserialize(user.ToString(), true);
             copy.Add("vid", vid);
             reply.Add("user", copy);
+            return reply.ToString();
+        }
+
+        /// <summary>The player's save when the file holds one; none is no save.</summary>
+        private static string SaveReply(MTJSONObject save)
+        {
+            MTJSONObject reply = Success();
+            if (save != null && save.isDict)
+            {
+                reply.Add("save", save);
+            }
             return reply.ToString();
         }
 
