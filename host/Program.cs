@@ -11,9 +11,9 @@ using UnityEngine.UI;
 /// reads typed input lines.
 ///   wait N                  run frames for N seconds
 ///   send PATH METHOD        send a message to the object at PATH, as a button would
-///   type PATH TEXT          type TEXT into the input field at PATH
 ///   pause / resume          the app goes to the background / comes back
 ///   show                    print the active objects with their texts
+///   type PATH TEXT          type TEXT into the input field at PATH
 ///   quit                    end
 /// </summary>
 public static class Program
@@ -51,9 +51,6 @@ public static class Program
                 case "send":
                     Send(parts);
                     break;
-                case "type":
-                    Type(parts);
-                    break;
                 case "pause":
                     EngineHost.SetApplicationPause(true);
                     break;
@@ -63,6 +60,9 @@ public static class Program
                     break;
                 case "show":
                     Show();
+                    break;
+                case "type":
+                    Type(parts);
                     break;
                 case "quit":
                     Quit();
