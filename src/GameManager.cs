@@ -64,7 +64,6 @@ public class GameManager : Singleton<GameManager>
     private void Start()
     {
         LoadData();
-        GameServerHelper.Instance.GetUserData();
         IAPConfig.Current.RegisterProducts();
         ActivityManager activityManager = ActivityManager.Instance;
         PromotionManager.Instance.Init();
@@ -87,6 +86,8 @@ public class GameManager : Singleton<GameManager>
             json = MTJSON.Deserialize(System.Text.Encoding.UTF8.GetString(bytes), true);
         }
         _user = UserModel.Create(true, json, UserDataDeserializeType.Local);
+        // As a login does, the user's save on the server is asked for once the user is loaded.
+        GameServerHelper.Instance.GetUserData();
     }
 
     public void SaveData()
