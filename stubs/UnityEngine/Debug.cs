@@ -18,27 +18,41 @@ namespace UnityEngine
             {
                 return;
             }
-            string condition = exception.GetType().FullName + ": " + exception.Message;
-            Emit(LogType.Exception, condition, exception.StackTrace ?? string.Empty);
+            string condition = exception.GetType().Name + ": " + exception.Message;
+            Emit(LogType.Exception, condition, Frames(new StackTrace(exception, true), true));
         }
 
         private static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
-            Emit(type, text, type == LogType.Error ? CallerStackTrace() : string.Empty);
+            Emit(type, text, type == LogType.Error ? Frames(new StackTrace(2, true), false) : string.Empty);
         }
 
-        // The caller's frames as the engine writes them, one "Class:Method ()" a line.
-        private static string CallerStackTrace()
+        // The frames as the engine writes them, one a line, up to the stand-in's reflection call:
+        // "Class:Method ()" for an error, "Class.Method (params) (at file:line)" for an exception.
+        private static string Frames(StackTrace trace, bool exception)
         {
             StringBuilder sb = new StringBuilder();
-            foreach (StackFrame frame in new StackTrace(3).GetFrames())
+            foreach (StackFrame frame in trace.GetFrames())
             {
                 MethodBase method = frame.GetMethod();
-                if (method != null && method.DeclaringType != null)
+                Type type = method == null ? null : method.DeclaringType;
+                if (type == null || type.Namespace == "System.Reflection" || type == typeof(RuntimeMethodHandle))
                 {
-                    sb.Append(method.DeclaringType.FullName).Append(':').Append(method.Name).Append(" ()\n");
+                    break;
                 }
+                if (!exception)
+                {
+                    sb.Append(type.FullName).Append(':').Append(method.Name).Append(" ()\n");
+                    continue;
+                }
+                sb.Append(type.FullName).Append('.').Append(method.Name).Append(" (");
+                sb.AppendJoin(", ", Array.ConvertAll(method.GetParameters(), p => p.ParameterType + " " + p.Name)).Append(')');
+                if (frame.GetFileName() != null)
+                {
+                    sb.Append(" (at ").Append(frame.GetFileName()).Append(':').Append(frame.GetFileLineNumber()).Append(')');
+                }
+                sb.Append('\n');
             }
             return sb.ToString();
         }
