@@ -44,15 +44,7 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
         if (typeof(T) == typeof(GameObject))
         {
             GameObject placeholder = EngineHost.CreatePlaceholder(bareName);
-            if (_prefabs == null)
-            {
-                _prefabs = GameData.Load("Prefabs") ?? MTJSONObject.CreateDict();
-            }
-            MTJSONObject prefab = _prefabs.Get(bareName);
-            if (prefab != null)
-            {
-                FillPrefab(placeholder, prefab);
-            }
+            Fill(placeholder);
             asset = placeholder;
         }
         else if (typeof(T) == typeof(Sprite))
@@ -65,6 +57,25 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
         }
         _loaded[key] = asset;
         return (T)asset;
+    }
+
+    // The engine's Resources placeholders follow the same table.
+    private void Awake()
+    {
+        Resources.placeholderFiller = Fill;
+    }
+
+    private void Fill(GameObject placeholder)
+    {
+        if (_prefabs == null)
+        {
+            _prefabs = GameData.Load("Prefabs") ?? MTJSONObject.CreateDict();
+        }
+        MTJSONObject prefab = _prefabs.Get(placeholder.name);
+        if (prefab != null)
+        {
+            FillPrefab(placeholder, prefab);
+        }
     }
 
     private static void FillPrefab(GameObject placeholder, MTJSONObject prefab)

@@ -49,12 +49,14 @@ public class GameManager : Singleton<GameManager>
 
     public bool IsCheat
     {
-        get { return false; }
+        get { return PlayerPrefs.GetInt("GameManager.IsCheat") != 0; }
     }
 
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
+        // The loader comes first: it hands the blank-prefab table to the engine.
+        new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
         // The first scene holds the error reporter beside this object.
         new GameObject("UnityPerformanceHelper").AddComponent<UnityPerformanceHelper>();
     }

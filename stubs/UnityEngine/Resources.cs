@@ -1,4 +1,5 @@
 // Plain stand-in for the engine's UnityEngine.Resources.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,6 +10,10 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, GameObject> s_Loaded = new Dictionary<string, GameObject>();
+
+        /// <summary>Not an engine API: gives a new placeholder what the art's prefab holds; the
+        /// game's loader hands it over with its blank-prefab table.</summary>
+        public static Action<GameObject> placeholderFiller;
 
         public static T Load<T>(string path) where T : Object
         {
@@ -21,6 +26,10 @@ namespace UnityEngine
             {
                 prefab = EngineHost.CreatePlaceholder(path.Substring(path.LastIndexOf('/') + 1));
                 s_Loaded[path] = prefab;
+                if (placeholderFiller != null)
+                {
+                    placeholderFiller(prefab);
+                }
             }
             return prefab as T;
         }
@@ -28,6 +37,7 @@ namespace UnityEngine
         internal static void ResetState()
         {
             s_Loaded.Clear();
+            placeholderFiller = null;
         }
     }
 }
