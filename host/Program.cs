@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Does the engine's part and no more: creates the start object, runs frames at a fixed step and
 /// reads typed input lines.
-///   wait N                  run frames for N seconds
+///   wait N                  run frames for N seconds (while paused only the real-time clock moves)
 ///   send PATH METHOD        send a message to the object at PATH, as a button would
 ///   pause / resume          the app goes to the background / comes back
 ///   show                    print the active objects with their texts
@@ -17,6 +17,7 @@ using UnityEngine.UI;
 public static class Program
 {
     private const float FrameStep = 0.1f;
+    private static bool s_Paused;
 
     public static int Main(string[] args)
     {
@@ -43,6 +44,9 @@ public static class Program
                 continue;
             switch (parts[0])
             {
+                case "wait" when s_Paused:
+                    EngineHost.PassRealtime(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
+                    break;
                 case "wait":
                     RunFor(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
                     break;
@@ -50,9 +54,11 @@ public static class Program
                     Send(parts);
                     break;
                 case "pause":
+                    s_Paused = true;
                     EngineHost.SetApplicationPause(true);
                     break;
                 case "resume":
+                    s_Paused = false;
                     EngineHost.SetApplicationPause(false);
                     RunFor(FrameStep);
                     break;

@@ -115,6 +115,30 @@ public class GameManager : Singleton<GameManager>
         EventManager.UnregisterEvent(HopEnvController.InitFinishedEvent, OnMapInitFinished);
         EventManager.RegisterEvent(HopEnvController.InitFinishedEvent, OnMapInitFinished);
         new GameObject(SceneType.MapScene.ToString()).AddComponent<HopEnvController>();
+        // The map scene's HUD: the activity entries in their group and the play button with the
+        // level-button decorations; each decides in its own Awake/UpdateView what shows.
+        Transform uiRoot = HopEnvController.Current.uiRoot.transform;
+        AddHudChildren(AddHudChildren(uiRoot, typeof(MTUnity.UI.MapButtonEntryGroup)),
+            typeof(FoodTruckActivityEntry), typeof(SaveMoneyActivityEntry), typeof(BalloonActivityEntry),
+            typeof(BeachActivityEntry), typeof(FindDucksActivityEntry), typeof(LuckyStreakActivityEntry),
+            typeof(ToyCarRacingActivityEntry));
+        GameObject playButton = new GameObject("PlayButton");
+        playButton.transform.SetParent(uiRoot, false);
+        AddHudChildren(playButton.transform, typeof(FoodTruckActivityLvBtnDeco), typeof(BalloonActivityLvBtnDeco),
+            typeof(FindDucksActivityLvBtnDeco), typeof(LuckyStreakActivityLvBtnDeco), typeof(ToyCarRacingActivityLvBtnDeco));
+    }
+
+    // One child of parent per type, named after it and holding it; returns the last.
+    private static Transform AddHudChildren(Transform parent, params System.Type[] types)
+    {
+        GameObject child = null;
+        foreach (System.Type type in types)
+        {
+            child = new GameObject(type.Name);
+            child.transform.SetParent(parent, false);
+            child.AddComponent(type);
+        }
+        return child.transform;
     }
 
     // InitFinishedEvent fires before the map registers its order actions, so the enter-map events

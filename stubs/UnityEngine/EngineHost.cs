@@ -208,6 +208,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Time passes in the background: the real-time clock moves without frames.</summary>
+        public static void PassRealtime(float seconds)
+        {
+            Time.s_Realtime += Math.Max(0f, seconds);
+        }
+
         /// <summary>Sends OnApplicationPause(paused) to the behaviours of active objects.</summary>
         public static void SetApplicationPause(bool paused)
         {

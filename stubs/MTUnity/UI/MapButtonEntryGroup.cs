@@ -6,7 +6,8 @@ namespace MTUnity.UI
 {
     /// <summary>
     /// A group of map buttons whose content folds out (UnFold) and in (Collapse). The entries
-    /// are the group's child objects. contentStateChanged is raised with (from, to) on each
+    /// are the group's child objects, kept in the order their own CompareTo gives (IComparable of
+    /// the entry's kind, first comes first). contentStateChanged is raised with (from, to) on each
     /// change of contentState.
     /// </summary>
     public class MapButtonEntryGroup : MonoBehaviour
@@ -45,6 +46,38 @@ namespace MTUnity.UI
                 }
             }
             return count;
+        }
+
+        private void LateUpdate()
+        {
+            // Insertion sort: stable, and no entry is compared with itself.
+            for (int i = 1; i < transform.childCount; i++)
+            {
+                Transform entry = transform.GetChild(i);
+                int j = i;
+                while (j > 0 && Compare(entry, transform.GetChild(j - 1)) < 0)
+                {
+                    j--;
+                }
+                if (j < i)
+                {
+                    entry.SetSiblingIndex(j);
+                }
+            }
+        }
+
+        private static int Compare(Transform a, Transform b)
+        {
+            foreach (Component c in a.GetComponents<Component>())
+            {
+                Type comparable = c.GetType().GetInterface("IComparable`1");
+                Component other = comparable == null ? null : b.gameObject.GetComponent(comparable.GetGenericArguments()[0]);
+                if (other != null)
+                {
+                    return (int)comparable.GetMethod("CompareTo").Invoke(c, new object[] { other });
+                }
+            }
+            return 0;
         }
 
         private void SetContentState(MapButtonEntryGroupContent.State state)
