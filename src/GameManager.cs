@@ -178,6 +178,8 @@ public class GameManager : Singleton<GameManager>
         LeaveScene(SceneType.LevelScene);
         _currLevelStatus = status;
         new GameObject(SceneType.LevelScene.ToString()).AddComponent<LevelController>();
+        // The loading screen's wallpaper hides once the level shows.
+        EventManager.ExecuteEvent("LoadingScene_LEVEL_SCENE_WALLPAPER_HIDED");
     }
 
     // Destroys the root object of the scene being left and records it as the last scene.

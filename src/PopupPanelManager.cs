@@ -107,7 +107,10 @@ public class PopupPanelManager : MonoBehaviour
 
     public void ShowFindDucksActivityMapEnegyUI()
     {
-        ShowPlainBox("FindDucksActivityMapEnegyUI", null, PopupPanelType.FindDucksActivityMapEnergyUI, PopupPanelWayType.Normal, string.Empty);
+        // Closing the popup releases the held-back energy it shows.
+        ConfirmBoxInfo info = new ConfirmBoxInfo();
+        info.onEnsure = info.onCancel = info.onClose = info.escapeEvent = ActivityManager.Instance.GetController<FindDucksActivityController>(ActivityType.DailyEvent_Ducks).ClearDelayInfos;
+        ShowPlainBox("FindDucksActivityMapEnegyUI", info, PopupPanelType.FindDucksActivityMapEnergyUI, PopupPanelWayType.Normal, string.Empty);
     }
 
     public void ShowFoodTruckActivityMainUI(bool isAutoShow)
