@@ -14,8 +14,8 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
     private readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
     // What the art's prefabs hold that the game relies on: the script it reaches through the
     // script's static instance or indexes fields of, how many items its arrays hold (or their
-    // names, comma-separated; counted items are named <field><i>), and the timeline events of its
-    // Spine clips.
+    // names, comma-separated, or a list of their field values; other items are named <field><i>),
+    // and the timeline events of its Spine clips.
     private MTJSONObject _prefabs;
 
     /// <summary>
@@ -82,13 +82,23 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
         {
             FieldInfo field = script.GetType().GetField(item.Key, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             System.Type itemType = field.FieldType.GetElementType();
-            int count = arrays.GetInt(item.Key, -1);
+            MTJSONObject values = item.Value.isList ? item.Value : null;
+            int count = values != null ? values.count : arrays.GetInt(item.Key, -1);
             string[] names = count < 0 ? arrays.GetString(item.Key).Split(',') : null;
             System.Array items = System.Array.CreateInstance(itemType, names != null ? names.Length : count);
             for (int i = 0; i < items.Length; i++)
             {
                 GameObject child = placeholder.transform.Find(names != null ? names[i] : item.Key + i).gameObject;
-                items.SetValue(itemType == typeof(GameObject) ? (object)child : child.GetComponent(itemType), i);
+                object value = itemType == typeof(GameObject) ? (object)child : child.GetComponent(itemType);
+                items.SetValue(value, i);
+                if (values != null)
+                {
+                    foreach (string key in values[i].dict.Keys)
+                    {
+                        FieldInfo itemField = itemType.GetField(key);
+                        itemField.SetValue(value, System.Convert.ChangeType(values[i].GetString(key), itemField.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                }
             }
             field.SetValue(script, items);
         }

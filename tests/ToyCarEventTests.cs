@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class ToyCarEventTests : TestEnv
+{
+    private const string Race = "{\"activities\":[{\"activityID\":201,\"type\":\"ToyCarEvent\",\"startAt\":1700000000,\"endAt\":4102444800,\"duration\":1440,\"task\":\"\"}]}";
+    private const string Car2 = "\"period\":1,\"carId\":2,\"score\":";
+    private readonly List<string> _cutscenes = new List<string>();
+
+    private static ToyCarRacingActivityUserModel Model
+    {
+        get { return ActivityManager.Instance.GetUserModel<ToyCarRacingActivityUserModel>(ActivityType.ToyCarEvent); }
+    }
+
+    // A first start plays the opening; its save, edited by (from, to) pairs, starts the game again.
+    private GameManager Restart(string server, params string[] edits)
+    {
+        UseServerData(Race);
+        StartGame().SaveData();
+        EngineHost.Reset();
+        string user = Path.Combine(DataPath, "user.json");
+        string text = File.ReadAllText(user);
+        for (int i = 0; i < edits.Length; i += 2)
+            text = text.Replace(edits[i], edits[i + 1]);
+        File.WriteAllText(user, text);
+        UseServerData(server);
+        MTUnity.EventManager.RegisterEvent<CinemaDirector.Cutscene, CutsceneStartType>(CutsceneManager.CutsceneFinishEvent, (c, t) => _cutscenes.Add(c.name));
+        return StartGame();
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void JoinTakesThePickedCar(bool pick)
+    {
+        UseServerData(Race);
+        StartGame();
+        int changed = 0;
+        MTUnity.EventManager.RegisterEvent(ToyCarRacingActivityController.EVT_PERIOD_CHANGED, () => changed++);
+        Object.FindObjectOfType<ToyCarRacingActivityIntroUI>().OnJoinBtnClicked();
+        RunFrames(5);
+        ToyCarRacingActivitySelectTeamUI team = Object.FindObjectOfType<ToyCarRacingActivitySelectTeamUI>();
+        if (pick)
+            team.OnCar2Selected();
+        team.OnJoinBtnClicked();
+        RunFrames(5);
+
+        Assert.Equal(pick ? 1 : 0, Model.period);
+        Assert.Equal(pick ? 2 : 0, Model.carId);
+        Assert.Equal(pick ? 1 : 0, changed);
+    }
+
+    [Theory]
+    [InlineData("1,\"carId\":2", 347, 350, 1)]
+    [InlineData("0,\"carId\":0", 342, 342, 0)]
+    public void MainLevelScoresItsRedPillowsInTheRace(string period, int afterWin, int afterComplete, int got)
+    {
+        GameManager game = Restart(Race, "\"period\":0,\"carId\":0,\"score\":0", "\"period\":" + period + ",\"score\":342");
+        game.GotoLevelScene(new LevelStatus(game.User, 1, LevelGroupType.Main));
+        RunFrames(1);
+        ActivityManager.Instance.OnLevelStart();
+        LevelController.Current.levelLog.redElementCountForCarEvent = 5;
+        ActivityManager.Instance.OnLevelWin();
+        Assert.Equal(afterWin, Model.score);
+        LevelController.Current.levelLog.redElementCountForCarEvent = 8;
+        ActivityManager.Instance.OnLevelComplete();
+
+        Assert.Equal(afterComplete, Model.score);
+        Assert.Equal(new[] { got, got, 0, 0 }, Model.awardsGotLog);
+    }
+
+    [Fact]
+    public void RaceScreenShowsThePlayersCarAndGrantsTheFirstTier()
+    {
+        GameManager game = Restart(Race, "\"period\":0,\"carId\":0,\"score\":0", Car2 + "350", "\"awardsGotLog0\":0,\"awardsGotLog1\":0", "\"awardsGotLog0\":1,\"awardsGotLog1\":1");
+        RunFrames(10);
+
+        Assert.Equal("350", Object.FindObjectOfType<ToyCarRacingActivityMainUI>().cars[1].scoreLabel.text);
+        Assert.Equal(50, game.User.Cash);
+        Assert.Equal(new[] { 2, 1, 0, 0 }, Model.awardsGotLog);
+    }
+
+    [Theory]
+    [InlineData("999", 300, "E_DailyEvent_RaceTrack_Winner")]
+    [InlineData("0", 0, "E_DailyEvent_RaceTrack_NonWinner")]
+    public void ClosingGivesTheTeamAwardOnlyToTheWinner(string score, int cash, string cutscene)
+    {
+        GameManager game = Restart("{\"activities\":[]}", "\"period\":0,\"carId\":0,\"score\":0", Car2 + score, "\"headPicPath\":\"\",\"score\":0", "\"headPicPath\":\"\",\"score\":100");
+        RunFrames(10);
+
+        Assert.Equal(cash, game.User.Cash);
+        Assert.Contains(cutscene, _cutscenes);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void MapCarsRollCarBoomCutscenesOnlyWithNoBox(bool box)
+    {
+        Restart(Race);
+        if (box)
+            PopupPanelManager.Current.ShowToyCarRacingActivityIntroUI();
+        _cutscenes.Clear();
+        RunFrames(100);
+
+        Assert.Equal(!box, _cutscenes.Exists(n => n.StartsWith("E_DailyEvent_RaceTrack_CarBoom")));
+    }
+}
