@@ -99,9 +99,10 @@ public class GameManager : Singleton<GameManager>
     /// </summary>
     public void GotoMapScene()
     {
+        // The old scene is gone before the new one wakes, as a scene load unloads it.
         if (HopEnvController.Current != null)
         {
-            Destroy(HopEnvController.Current.gameObject);
+            DestroyImmediate(HopEnvController.Current.gameObject);
         }
         if (_currSceneType != SceneType.None)
         {

@@ -73,12 +73,13 @@ public class TimedActivityTests : TestEnv
     }
 
     [Fact]
-    public void FoodTruckEntryShowsItsTimeAndItsClickReopensThePanel()
+    public void FoodTruckEntryShowsItsTimeOnReentryAndItsClickReopensThePanel()
     {
         Serve(Act(101, FoodTruck, 1440));
-        StartGame();
+        GameManager game = StartGame();
         RunFrames(10);
         UnityEngine.Object.FindObjectOfType<FoodTruckActivityMainUI>().ClosePanel();
+        game.GotoMapScene();
         RunFrames(10);
         FoodTruckActivityEntry entry = FoodTruckActivityEntry.Instance;
 
