@@ -186,16 +186,18 @@ public class GameManager : Singleton<GameManager>
         EventManager.ExecuteEvent("LoadingScene_LEVEL_SCENE_WALLPAPER_HIDED");
     }
 
-    // Destroys the root object of the scene being left and records it as the last scene.
+    // Destroys the root object of the scene being left and records it as the last scene. The old
+    // scene is gone before the new one wakes, as a scene load unloads it; the shared UI moves along.
     private void LeaveScene(SceneType next)
     {
+        UIManager.Instance.SetCanvas(null);
         if (HopEnvController.Current != null)
         {
-            Destroy(HopEnvController.Current.gameObject);
+            DestroyImmediate(HopEnvController.Current.gameObject);
         }
         if (LevelController.Current != null)
         {
-            Destroy(LevelController.Current.gameObject);
+            DestroyImmediate(LevelController.Current.gameObject);
         }
         if (_currSceneType != SceneType.None)
         {
