@@ -14,8 +14,9 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
     private readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
     // What the art's prefabs hold that the game relies on: the script it reaches through the
     // script's static instance or indexes fields of, how many items its arrays hold (or their
-    // names, comma-separated; counted items are named <field><i>), and the timeline events of its
-    // Spine clips.
+    // names, comma-separated; counted items are named <field><i>), the timeline events of its
+    // Spine clips, and "set": values of its fields (a string, or null for a reference the art
+    // leaves empty) by a dotted path from the script ("icon", "label._langKey").
     private MTJSONObject _prefabs;
 
     /// <summary>
@@ -84,6 +85,14 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
     private static void FillPrefab(GameObject placeholder, MTJSONObject prefab)
     {
         Component script = placeholder.AddComponent(System.Type.GetType(prefab.GetString("script")));
+        MTJSONObject values = prefab.Get("set");
+        if (values != null)
+        {
+            foreach (string path in values.dict.Keys)
+            {
+                SetField(script, path.Split('.'), values.GetString(path));
+            }
+        }
         MTJSONObject arrays = prefab.Get("arrays");
         if (arrays == null)
         {
@@ -102,6 +111,22 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
                 items.SetValue(itemType == typeof(GameObject) ? (object)child : child.GetComponent(itemType), i);
             }
             field.SetValue(script, items);
+        }
+    }
+
+    private static void SetField(object owner, string[] names, string value)
+    {
+        for (int i = 0; i < names.Length; i++)
+        {
+            FieldInfo field = owner.GetType().GetField(names[i], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            if (i == names.Length - 1)
+            {
+                field.SetValue(owner, value);
+            }
+            else
+            {
+                owner = field.GetValue(owner);
+            }
         }
     }
 

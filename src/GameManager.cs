@@ -130,15 +130,17 @@ public class GameManager : Singleton<GameManager>
             typeof(FindDucksActivityLvBtnDeco), typeof(LuckyStreakActivityLvBtnDeco), typeof(ToyCarRacingActivityLvBtnDeco));
     }
 
-    // One child of parent per type, named after it and holding it; returns the last.
+    // One child of parent per type: the art's prefab named after it, holding it as the
+    // blank-prefab table or a placeholder gives it; returns the last.
     private static Transform AddHudChildren(Transform parent, params System.Type[] types)
     {
         GameObject child = null;
         foreach (System.Type type in types)
         {
-            child = new GameObject(type.Name);
-            child.transform.SetParent(parent, false);
-            child.AddComponent(type);
+            GameObject prefab = AssetBundleManager.Instance.LoadAsset<GameObject>(type.Name);
+            prefab.GetComponent(type);
+            child = Instantiate(prefab, parent, false);
+            child.name = type.Name;
         }
         return child.transform;
     }

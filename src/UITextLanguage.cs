@@ -1,3 +1,4 @@
+using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
@@ -7,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class UITextLanguage : Text
 {
-    private string _langKey = string.Empty;
+    [SerializeField] private string _langKey = string.Empty;
     private string _langKeyTail = string.Empty;
     private string _argValue = string.Empty;
 
