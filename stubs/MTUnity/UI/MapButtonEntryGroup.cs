@@ -16,6 +16,7 @@ namespace MTUnity.UI
         public int index;
 
         private MapButtonEntryGroupContent.State _contentState = MapButtonEntryGroupContent.State.Collapsed;
+        private MapButtonEntryGroupContent.State _raisedState = MapButtonEntryGroupContent.State.Collapsed;
 
         public event Action<MapButtonEntryGroupContent.State, MapButtonEntryGroupContent.State> contentStateChanged;
 
@@ -82,16 +83,19 @@ namespace MTUnity.UI
 
         private void SetContentState(MapButtonEntryGroupContent.State state)
         {
-            if (_contentState == state)
-            {
-                return;
-            }
-            MapButtonEntryGroupContent.State from = _contentState;
             _contentState = state;
+        }
+
+        // The fold runs until the next frame: the change is raised then, from the state last
+        // raised to the one the group ends in.
+        private void Update()
+        {
+            MapButtonEntryGroupContent.State from = _raisedState;
+            _raisedState = _contentState;
             Action<MapButtonEntryGroupContent.State, MapButtonEntryGroupContent.State> handler = contentStateChanged;
-            if (handler != null)
+            if (handler != null && from != _contentState)
             {
-                handler(from, state);
+                handler(from, _contentState);
             }
         }
     }
