@@ -51,7 +51,7 @@ public class FindDucksEventTests : TestEnv
         Start();
         Tap(5);
         Assert.Equal(new[] { 5, 1, 3600, 1 }, new[] { _model.ducksCount, _model.awardReceivedCount, GameManager.Instance.User.UnlimitEnergyLeftTime, Count("TrackGetDuckRewards(301)") });
-        Assert.Equal("0/5", GameObject.Find("MapScene/uiRoot/MapButtonEntryGroup/FindDucksActivityEntry/MapEntryIcon(Clone)/ProgressText").GetComponent<Text>().text);
+        Assert.Equal("0/5", GameObject.Find("MapScene/uiRoot/MapButtonEntryGroup/FindDucksActivityEntry/Content/MapEntryIcon(Clone)/ProgressText").GetComponent<Text>().text);
         Close("FindDucksActivityMapEnegyUI");
         RunFrames(20);
         Assert.Equal(0, _ducks.GetDelayInfoEnergyCount());
