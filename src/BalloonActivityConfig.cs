@@ -3,7 +3,7 @@ using MTUnity.Utils;
 
 /// <summary>
 /// Balloon event settings (Data/BalloonActivityConfig.json): the bomb count that opens the base
-/// chest, its awards, and the awards per final rank.
+/// chest, its awards, the awards per final rank and the player groups with their NPCs' scores.
 /// </summary>
 public class BalloonActivityConfig {
     private static BalloonActivityConfig _current;
@@ -29,6 +29,10 @@ public class BalloonActivityConfig {
     /// Rows of { "maxRank", "awards" }, best ranks first.
     /// </summary>
     private MTJSONObject _rankAwards;
+    /// <summary>
+    /// Rows of { "id", "scores" }: a player group and its NPCs' bomb scores, comma-joined.
+    /// </summary>
+    private MTJSONObject _npcGroups;
 
     private BalloonActivityConfig() {
         MTJSONObject json = GameData.Load("BalloonActivityConfig");
@@ -39,6 +43,21 @@ public class BalloonActivityConfig {
         baseAwawrdBombCount = json.GetInt("baseAwardBombCount", 0);
         _baseAwards = json.Get("baseAwards");
         _rankAwards = json.Get("rankAwards");
+        _npcGroups = json.Get("npcGroups");
+    }
+
+    /// <summary>
+    /// Picks a random player group: its id, and its NPC scores added to scores; "" without groups.
+    /// </summary>
+    public string PickNpcGroup(List<int> scores) {
+        if (_npcGroups == null || !_npcGroups.isList || _npcGroups.count == 0) {
+            return string.Empty;
+        }
+        MTJSONObject group = _npcGroups[UnityEngine.Random.Range(0, _npcGroups.count)];
+        foreach (string score in group.GetString("scores", string.Empty).Split(',')) {
+            scores.Add(int.Parse(score));
+        }
+        return group.GetString("id", string.Empty);
     }
 
     /// <summary>

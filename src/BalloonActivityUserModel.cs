@@ -3,8 +3,9 @@ using MTUnity.Utils;
 
 /// <summary>
 /// Saved state for the balloon event. Period 0 collects bombs toward the base chest, period 1 has
-/// the base chest waiting, period 2 ranks the player's bombs against the NPC robots that the
-/// server sent. Bombs won in a level wait in bombCache until the map shows them.
+/// the base chest waiting, period 2 ranks the player's bombs against the NPCs of the player's
+/// group, named by the server's robots. Bombs won in a level wait in bombCache until the map shows
+/// them.
 /// </summary>
 public class BalloonActivityUserModel : ActivityUserModel {
     public int period;
@@ -58,19 +59,12 @@ public class BalloonActivityUserModel : ActivityUserModel {
     }
 
     /// <summary>
-    /// Takes the robots of the server's reply, one per item with its "name", "headIcon" and
-    /// "score", and ranks them.
+    /// Gives the NPCs, in order, the "name" and "headIcon" of the server's robots; their scores stay.
     /// </summary>
     public void SetNPCHeadIconsAndNames(List<MTJSONObject> robots) {
-        npcs = new List<RankListItemData>();
-        if (robots != null) {
-            foreach (MTJSONObject robot in robots) {
-                RankListItemData npc = new RankListItemData();
-                npc.name = robot.GetString("name", string.Empty);
-                npc.headIcon = robot.GetString("headIcon", string.Empty);
-                npc.score = robot.GetInt("score", 0);
-                npcs.Add(npc);
-            }
+        for (int i = 0; robots != null && i < robots.Count && i < npcs.Count; i++) {
+            npcs[i].name = robots[i].GetString("name", string.Empty);
+            npcs[i].headIcon = robots[i].GetString("headIcon", string.Empty);
         }
         hasGotNPCHeadIconsAndNames = true;
         RefreshRankList();
@@ -85,9 +79,14 @@ public class BalloonActivityUserModel : ActivityUserModel {
         hasGotBaseAwards = false;
         hasGotRankAwards = false;
         lastShownRank = 0;
-        playerGroup = string.Empty;
         hasGotNPCHeadIconsAndNames = false;
+        // A new balloon joins a random player group of the config, one NPC per score.
+        List<int> scores = new List<int>();
+        playerGroup = BalloonActivityConfig.Current.PickNpcGroup(scores);
         npcs = new List<RankListItemData>();
+        foreach (int score in scores) {
+            npcs.Add(new RankListItemData { score = score });
+        }
         selfRankListItemData = new RankListItemData();
         periodOneAwardsCache = new List<SystemAwardItem>();
         periodTwoAwardsCache = new List<SystemAwardItem>();

@@ -26,8 +26,12 @@ namespace GameServer
     {
         public static string DataFile { get; set; }
 
+        /// <summary>The last request message, for a test to read.</summary>
+        public static string LastRequest { get; private set; }
+
         public static string Handle(string requestJson)
         {
+            LastRequest = requestJson;
             MTJSONObject request = MTJSON.Deserialize(requestJson, true);
             MTJSONObject data = LoadData();
             if (request == null || !request.isDict || data == null)
