@@ -195,6 +195,8 @@ public class BeachActivityController : ActivityController
             if (_lastLevelRes == 1)
             {
                 BeachActivityMapUI.Instance.InitView(_userModel.period, _userModel.winCount - 1);
+                // The group's level status moves on to the level won next.
+                Singleton<ActivityManager>.Instance.GetLevelStatus(LevelGroupType.BeachActivity).Reset(GetLevelId());
             }
             else if (_lastLevelRes == 2)
             {
