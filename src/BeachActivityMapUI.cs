@@ -160,6 +160,11 @@ public class BeachActivityMapUI : MapUIBase
         base.OnHopEnvStatusChanged(status);
     }
 
+    protected override bool IsShownIn(HopEnvStatus status)
+    {
+        return status == HopEnvStatus.BeachPartyMap;
+    }
+
     /// <summary>
     /// Caches the overlay state so the handler reacts only to a change.
     /// </summary>

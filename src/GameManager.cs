@@ -124,6 +124,9 @@ public class GameManager : Singleton<GameManager>
         playButton.transform.SetParent(uiRoot, false);
         AddHudChildren(playButton.transform, typeof(FoodTruckActivityLvBtnDeco), typeof(BalloonActivityLvBtnDeco),
             typeof(FindDucksActivityLvBtnDeco), typeof(LuckyStreakActivityLvBtnDeco), typeof(ToyCarRacingActivityLvBtnDeco));
+        // Both are the home map's screens, hidden on the beach party map.
+        uiRoot.Find("MapButtonEntryGroup").gameObject.AddComponent<MapUIBase>();
+        playButton.AddComponent<MapUIBase>();
     }
 
     // One child of parent per type, named after it and holding it; returns the last.

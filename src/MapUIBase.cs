@@ -18,8 +18,26 @@ public class MapUIBase : MonoBehaviour
         EventManager.UnregisterEvent<HopEnvStatus>(HopEnvController.StatusUpdateEvent, OnHopEnvStatusChanged);
     }
 
+    /// <summary>
+    /// The screen follows the map status: shown in the statuses it belongs to, hidden in the
+    /// others.
+    /// </summary>
     public virtual void OnHopEnvStatusChanged(HopEnvStatus status)
     {
+        if (IsShownIn(status) && !IsActive())
+        {
+            Show();
+        }
+        else if (!IsShownIn(status) && IsActive())
+        {
+            Hide(HopEnvStatus.None, string.Empty, CutsceneStartType.Event);
+        }
+    }
+
+    // The base is the home map's screen: it shows outside the beach party map.
+    protected virtual bool IsShownIn(HopEnvStatus status)
+    {
+        return status != HopEnvStatus.BeachPartyMap;
     }
 
     public bool IsActive()
