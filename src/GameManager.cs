@@ -24,6 +24,9 @@ public class GameManager : Singleton<GameManager>
         get { return _currSceneType; }
     }
 
+    // The map scene is active once entered (OnMapEntered), not while it loads.
+    private bool _mapEntered;
+
     private SceneType _lastSceneType = SceneType.None;
     public SceneType LastSceneType
     {
@@ -149,13 +152,14 @@ public class GameManager : Singleton<GameManager>
 
     private void OnMapEntered()
     {
+        _mapEntered = true;
         HopEnvController.Current.OnLoadingFinishedBeforeAnim(false);
         HopEnvController.Current.OnLoadingFinished();
     }
 
     public bool IsActiveMapScene()
     {
-        return _currSceneType == SceneType.MapScene;
+        return _currSceneType == SceneType.MapScene && _mapEntered;
     }
 
     public bool isMapScene()
@@ -196,6 +200,7 @@ public class GameManager : Singleton<GameManager>
             _lastSceneType = _currSceneType;
         }
         _currSceneType = next;
+        _mapEntered = false;
     }
 
     /// <summary>
