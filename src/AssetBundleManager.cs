@@ -14,8 +14,9 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
     private readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
     // What the art's prefabs hold that the game relies on: the script it reaches through the
     // script's static instance or indexes fields of, how many items its arrays hold (or their
-    // names, comma-separated; counted items are named <field><i>), and the timeline events of its
-    // Spine clips.
+    // names, comma-separated; counted items are named <field><i>; a string array holds the names
+    // themselves), the scripts its children hold (child path to script), and the timeline events
+    // of its Spine clips.
     private MTJSONObject _prefabs;
 
     /// <summary>
@@ -73,6 +74,14 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
     private static void FillPrefab(GameObject placeholder, MTJSONObject prefab)
     {
         Component script = placeholder.AddComponent(System.Type.GetType(prefab.GetString("script")));
+        MTJSONObject children = prefab.Get("children");
+        if (children != null)
+        {
+            foreach (string path in children.dict.Keys)
+            {
+                placeholder.transform.Find(path).gameObject.AddComponent(System.Type.GetType(children.GetString(path)));
+            }
+        }
         MTJSONObject arrays = prefab.Get("arrays");
         if (arrays == null)
         {
@@ -87,6 +96,11 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
             System.Array items = System.Array.CreateInstance(itemType, names != null ? names.Length : count);
             for (int i = 0; i < items.Length; i++)
             {
+                if (itemType == typeof(string))
+                {
+                    items.SetValue(names[i], i);
+                    continue;
+                }
                 GameObject child = placeholder.transform.Find(names != null ? names[i] : item.Key + i).gameObject;
                 items.SetValue(itemType == typeof(GameObject) ? (object)child : child.GetComponent(itemType), i);
             }
