@@ -187,6 +187,9 @@ public class GameManager : Singleton<GameManager>
     // Destroys the root object of the scene being left and records it as the last scene.
     private void LeaveScene(SceneType next)
     {
+        // The UI holders (top bar, boxes) outlive the scene, as the UI manager's cache does: they
+        // wait under it until the next scene's canvas takes them.
+        UIManager.Instance.SetCanvas(null);
         if (HopEnvController.Current != null)
         {
             Destroy(HopEnvController.Current.gameObject);
