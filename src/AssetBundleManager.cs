@@ -16,7 +16,7 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
     // script's static instance or indexes fields of, how many items its arrays hold (or their
     // names, comma-separated; counted items are named <field><i>; a string array holds the names
     // themselves), the scripts its children hold (child path to script), and the timeline events
-    // of its Spine clips.
+    // and frame counts of its Spine clips.
     private MTJSONObject _prefabs;
 
     /// <summary>
@@ -110,12 +110,21 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
 
     /// <summary>
     /// Gives the Spine stand-in the timeline events of the prefabs' clips ("events": clip name to
-    /// its event names, space-separated); it fires them by clip name.
+    /// its event names, space-separated) and the frames a clip lasts where it is longer than the
+    /// stand-in's 2 ("frames": clip name to count); it uses them by clip name.
     /// </summary>
     private static void HandClipEvents(MTJSONObject prefabs)
     {
         foreach (MTJSONObject prefab in prefabs.dict.Values)
         {
+            MTJSONObject frames = prefab.Get("frames");
+            if (frames != null)
+            {
+                foreach (string clip in frames.dict.Keys)
+                {
+                    Spine.SkeletonData.AnimationFrames[clip] = frames.GetInt(clip);
+                }
+            }
             MTJSONObject events = prefab.Get("events");
             if (events == null)
             {

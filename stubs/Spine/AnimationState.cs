@@ -1,5 +1,6 @@
-// Plain stand-in for Spine's Spine.AnimationState. Blank clips last two frames, looping or not:
-// the events on the first frame after the start, Complete on the second.
+// Plain stand-in for Spine's Spine.AnimationState. Blank clips last two frames (or the frames the
+// game's table gives the clip), looping or not: the events on the first frame after the start,
+// Complete on the last.
 using System.Collections.Generic;
 
 namespace Spine
@@ -8,7 +9,8 @@ namespace Spine
     /// The art is blank, so time is counted in frames: each step of an entry comes on its
     /// component's first tick in a later frame than the step before. A non-looping entry fires
     /// its clip's timeline events (SkeletonData.AnimationEvents) on the frame after it starts and
-    /// Complete on the frame after that; then a queued entry starts. A looping entry stays current
+    /// Complete on the frame after that (or on the clip's SkeletonData.AnimationFrames-th frame);
+    /// then a queued entry starts. A looping entry stays current
     /// and runs each loop as long as a non-looping entry: its events, then Complete at the loop's
     /// end, where a queued entry starts.
     /// </summary>
@@ -108,7 +110,12 @@ namespace Spine
                 if (!entry.m_EventsFired)
                 {
                     entry.m_EventsFired = true;
+                    entry.m_Steps = 1;
                     FireEvents(entry);
+                    continue;
+                }
+                if (!entry.m_Completed && ++entry.m_Steps < Frames(entry))
+                {
                     continue;
                 }
                 if (!entry.m_Completed)
@@ -136,6 +143,12 @@ namespace Spine
         {
             entry.m_StepFrame = UnityEngine.Time.frameCount;
             SetCurrent(trackIndex, entry);
+        }
+
+        private static int Frames(TrackEntry entry)
+        {
+            int frames;
+            return entry.Animation != null && SkeletonData.AnimationFrames.TryGetValue(entry.Animation.Name, out frames) ? frames : 2;
         }
 
         private void FireEvents(TrackEntry entry)

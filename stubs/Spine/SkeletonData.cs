@@ -11,6 +11,10 @@ namespace Spine
         /// art; a clip not listed has none.</summary>
         public static readonly Dictionary<string, string[]> AnimationEvents = new Dictionary<string, string[]>();
 
+        /// <summary>Stand-in setting, not a Spine API: the frames a clip lasts from its start to its
+        /// Complete, by clip name, from the same table; a clip not listed lasts 2.</summary>
+        public static readonly Dictionary<string, int> AnimationFrames = new Dictionary<string, int>();
+
         private readonly Dictionary<string, Animation> m_Animations = new Dictionary<string, Animation>();
 
         /// <summary>Never null: the blank art is taken to hold every animation asked for.</summary>

@@ -6,6 +6,8 @@ namespace Spine
         // The frame of the entry's last step (its start, its events, its Complete).
         internal int m_StepFrame;
         internal bool m_EventsFired;
+        // The steps since the events fired (the events' own counts as 1).
+        internal int m_Steps;
         internal bool m_Completed;
         internal TrackEntry m_Next;
 
