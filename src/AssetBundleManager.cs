@@ -14,9 +14,11 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
     private readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
     // What the art's prefabs hold that the game relies on: the script it reaches through the
     // script's static instance or indexes fields of, how many items its arrays hold (or their
-    // names, comma-separated, or a list of their field values; other items are named <field><i>),
-    // the timeline events of its Spine clips, and "set": values of its fields (a string, or null for
-    // a reference the art leaves empty) by a dotted path from the script ("icon", "label._langKey").
+    // names, comma-separated, or a list of their field values; other items are named <field><i>;
+    // a string array holds the names themselves), the scripts its children hold (child path to
+    // script), "set": values of its fields (a string, or null for a reference the art leaves empty)
+    // by a dotted path from the script ("icon", "label._langKey"), and the timeline events and frame
+    // counts of its Spine clips.
     private MTJSONObject _prefabs;
 
     /// <summary>
@@ -85,6 +87,14 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
     private static void FillPrefab(GameObject placeholder, MTJSONObject prefab)
     {
         Component script = placeholder.AddComponent(System.Type.GetType(prefab.GetString("script")));
+        MTJSONObject children = prefab.Get("children");
+        if (children != null)
+        {
+            foreach (string path in children.dict.Keys)
+            {
+                placeholder.transform.Find(path).gameObject.AddComponent(System.Type.GetType(children.GetString(path)));
+            }
+        }
         MTJSONObject set = prefab.Get("set");
         if (set != null)
         {
@@ -108,6 +118,11 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
             System.Array items = System.Array.CreateInstance(itemType, names != null ? names.Length : count);
             for (int i = 0; i < items.Length; i++)
             {
+                if (itemType == typeof(string))
+                {
+                    items.SetValue(names[i], i);
+                    continue;
+                }
                 GameObject child = placeholder.transform.Find(names != null ? names[i] : item.Key + i).gameObject;
                 object value = itemType == typeof(GameObject) ? (object)child : child.GetComponent(itemType);
                 items.SetValue(value, i);
@@ -142,12 +157,21 @@ public class AssetBundleManager : MTUnity.Singleton<AssetBundleManager>
 
     /// <summary>
     /// Gives the Spine stand-in the timeline events of the prefabs' clips ("events": clip name to
-    /// its event names, space-separated); it fires them by clip name.
+    /// its event names, space-separated) and the frames a clip lasts where it is longer than the
+    /// stand-in's 2 ("frames": clip name to count); it uses them by clip name.
     /// </summary>
     private static void HandClipEvents(MTJSONObject prefabs)
     {
         foreach (MTJSONObject prefab in prefabs.dict.Values)
         {
+            MTJSONObject frames = prefab.Get("frames");
+            if (frames != null)
+            {
+                foreach (string clip in frames.dict.Keys)
+                {
+                    Spine.SkeletonData.AnimationFrames[clip] = frames.GetInt(clip);
+                }
+            }
             MTJSONObject events = prefab.Get("events");
             if (events == null)
             {
