@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// Does the engine's part and no more: creates the start object, runs frames at a fixed step and
 /// reads typed input lines.
 ///   wait N                  run frames for N seconds (while paused only the real-time clock moves)
-///   send PATH METHOD        send a message to the object at PATH, as a button would
+///   send PATH METHOD [ARG]  send a message to the object at PATH, as a button would
 ///   pause / resume          the app goes to the background / comes back
 ///   show                    print the active objects with their texts
 ///   type PATH TEXT          type TEXT into the input field at PATH
