@@ -204,6 +204,11 @@ public class GameManager : Singleton<GameManager>
         {
             DestroyImmediate(HopEnvController.Current.gameObject);
         }
+        // The map object sits at the scene's root once loaded.
+        if (MapManager.Current != null)
+        {
+            DestroyImmediate(MapManager.Current.gameObject);
+        }
         if (LevelController.Current != null)
         {
             DestroyImmediate(LevelController.Current.gameObject);

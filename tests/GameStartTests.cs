@@ -30,4 +30,16 @@ public class GameStartTests : TestEnv
 
         Assert.Equal(250, game.User.Cash);
     }
+
+    [Fact]
+    public void LeavingTheMapForALevelAndBackLeavesOneMap()
+    {
+        GameManager game = StartGame();
+        game.GotoLevelScene(new LevelStatus(game.User, 1, LevelGroupType.Main));
+        game.GotoMapScene();
+        RunFrames(10);
+
+        Assert.Single(UnityEngine.EngineHost.RootObjects.FindAll(go => go.name == "HopEnv"));
+        Assert.Equal(SceneType.LevelScene, game.LastSceneType);
+    }
 }
