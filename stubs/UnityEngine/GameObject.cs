@@ -222,16 +222,16 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            Send(methodName, false, null);
+            SendMessage(methodName, false, null);
         }
 
         /// <summary>A receiver may take the value or have no parameters.</summary>
         public void SendMessage(string methodName, object value)
         {
-            Send(methodName, true, value);
+            SendMessage(methodName, true, value);
         }
 
-        private void Send(string methodName, bool hasValue, object value)
+        private void SendMessage(string methodName, bool hasValue, object value)
         {
             if (m_Destroyed || !activeInHierarchy)
             {
