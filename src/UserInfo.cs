@@ -157,6 +157,10 @@ public class UserInfo : MonoBehaviour, UICacheInfo {
         _defaultEnergyPropertyView.onDelayInfoChanged += PropertyInfoChanged;
         goldPropertyView.onDelayInfoChanged += PropertyInfoChanged;
         goldView.actionFinishCallback += GoldButtonActionFinishCallback;
+        MTUnity.ModelBinder.BindProp(UserModel.CASH_PROP_KEY, OnInfoChanged);
+        MTUnity.ModelBinder.BindProp(UserModel.STAR_PROP_KEY, OnInfoChanged);
+        MTUnity.ModelBinder.BindProp(UserModel.ENERGY_PROP_KEY, OnInfoChanged);
+        MTUnity.ModelBinder.BindProp(UserModel.UNLIMIT_ENERGY_PROP_KEY, OnInfoChanged);
         UpdateActive();
     }
     void PropertyInfoChanged() 

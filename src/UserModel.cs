@@ -15,6 +15,11 @@ public class UserModel
 {
     public const string ServerOverriderEvent = "UserModel.ServerOverriderEvent";
     public const string USER_MODEL_RESET_EVENT = "UserModel.USER_MODEL_RESET_EVENT";
+    // ModelBinder keys under which a change of the values is reported, as the top bar binds them.
+    public const string CASH_PROP_KEY = "UserModel.cash";
+    public const string STAR_PROP_KEY = "UserModel.star";
+    public const string ENERGY_PROP_KEY = "UserModel.energy";
+    public const string UNLIMIT_ENERGY_PROP_KEY = "UserModel.unlimitEnergy";
 
     private readonly List<IDataModel> _dataModels = new List<IDataModel>();
 
@@ -373,6 +378,7 @@ public class UserModel
     public void AddCash(int num, TrackGotSource source)
     {
         _cash += num;
+        ModelBinder.OnPropChanged(CASH_PROP_KEY, _cash);
     }
 
     /// <summary>
@@ -381,6 +387,7 @@ public class UserModel
     public void ReduceCash(int num, UseCashSourceType source, string itemId)
     {
         _cash = Math.Max(0, _cash - num);
+        ModelBinder.OnPropChanged(CASH_PROP_KEY, _cash);
     }
 
     public void AddProp(PropsType type, int num, TrackGotSource source)
@@ -423,12 +430,15 @@ public class UserModel
                 break;
             case SysteItemType.Star:
                 StarInfo.Add(item.num);
+                ModelBinder.OnPropChanged(STAR_PROP_KEY, StarInfo.Star);
                 break;
             case SysteItemType.Energy:
                 _energy += item.num;
+                ModelBinder.OnPropChanged(ENERGY_PROP_KEY, _energy);
                 break;
             case SysteItemType.UnlimitEnergy:
                 _unlimitEnergyEndTime = Math.Max(_unlimitEnergyEndTime, TimeUtil.GetUTCTimestamp(true)) + item.num;
+                ModelBinder.OnPropChanged(UNLIMIT_ENERGY_PROP_KEY, _unlimitEnergyEndTime);
                 break;
             case SysteItemType.Skin:
                 string skin = item.subType as string;

@@ -82,6 +82,29 @@ public class TopBarTests : TestEnv
         Assert.Equal("60:00", energy.label.text);
     }
 
+    [Fact]
+    public void CountersFollowThePlayersValuesAndHeldPartsStayBack()
+    {
+        UserInfo info = Start("{}");
+        UserModel user = GameManager.Instance.User;
+        user.AddCash(90, TrackGotSource.Cheat);
+        user.GetAward(new SystemAwardItem(SysteItemType.Star, null, 7), TrackGotSource.Cheat);
+        user.GetAward(new SystemAwardItem(SysteItemType.Energy, null, 3), TrackGotSource.Cheat);
+        Assert.Equal(new[] { "90", "7", "3" }, new[] { info.goldPropertyView.label.text, info.starPropertyView.label.text, info.energyPropertyView.label.text });
+
+        GameManager.Instance.GotoLevelScene(new LevelStatus(user, 1, LevelGroupType.Main));
+        RunFrames(1);
+        PopupPanelManager.Current.ShowMorePropBuyBox(new PropBuyInfo { type = (int)SysteItemType.Prop, id = 1 });
+        RunFrames(5);
+        Object.FindObjectOfType<MorePropBuyPanel>().OnBuyItem();
+        Assert.Equal("0", info.goldPropertyView.label.text);
+        PropertyViewDelayInfo<int> held = info.goldPropertyView.AddDelayInfo(float.MaxValue, 40, true);
+        user.AddCash(40, TrackGotSource.Cheat);
+        Assert.Equal("0", info.goldPropertyView.label.text);
+        info.goldPropertyView.RemoveDelayInfo(held);
+        Assert.Equal("40", info.goldPropertyView.label.text);
+    }
+
     [Theory]
     [InlineData(90000, "2 days")]
     [InlineData(3601, "2 hours")]
