@@ -123,10 +123,21 @@ public class GameManager : Singleton<GameManager>
         // The map scene's HUD: the activity entries in their group and the play button with the
         // level-button decorations; each decides in its own Awake/UpdateView what shows.
         Transform uiRoot = HopEnvController.Current.uiRoot.transform;
-        AddHudChildren(AddHudChildren(uiRoot, typeof(MTUnity.UI.MapButtonEntryGroup)),
+        Transform entryGroup = AddHudChildren(uiRoot, typeof(MTUnity.UI.MapButtonEntryGroup));
+        AddHudChildren(entryGroup,
             typeof(FoodTruckActivityEntry), typeof(SaveMoneyActivityEntry), typeof(BalloonActivityEntry),
             typeof(BeachActivityEntry), typeof(FindDucksActivityEntry), typeof(LuckyStreakActivityEntry),
             typeof(ToyCarRacingActivityEntry));
+        // An entry whose activity has no controller waits hidden; the controller's UpdateView call
+        // brings it in once the activity starts.
+        for (int i = 0; i < entryGroup.childCount; i++)
+        {
+            ActivityEntry entry = entryGroup.GetChild(i).GetComponent<ActivityEntry>();
+            if (ActivityManager.Instance.GetController(entry.GetActivityType()) == null)
+            {
+                entry.Hide(false);
+            }
+        }
         GameObject playButton = new GameObject("PlayButton");
         playButton.transform.SetParent(uiRoot, false);
         AddHudChildren(playButton.transform, typeof(FoodTruckActivityLvBtnDeco), typeof(BalloonActivityLvBtnDeco),

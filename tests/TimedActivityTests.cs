@@ -1,3 +1,4 @@
+using System.Linq;
 using MTUnity;
 using MTUnity.UI;
 using MTUnity.Utils;
@@ -89,6 +90,34 @@ public class TimedActivityTests : TestEnv
         Assert.Null(UnityEngine.Object.FindObjectOfType<FoodTruckActivityMainUI>());
         entry.gameObject.SendMessage("OnClick");
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<FoodTruckActivityMainUI>());
+    }
+
+    private static string ShownEntries()
+    {
+        Transform group = FoodTruckActivityEntry.Instance.transform.parent;
+        return string.Join(",", Enumerable.Range(0, group.childCount).Select(i => group.GetChild(i).gameObject).Where(e => e.activeSelf).Select(e => e.name).OrderBy(n => n));
+    }
+
+    [Fact]
+    public void OnlyRunningActivitiesHaveTheirEntryOnTheMap()
+    {
+        Serve();
+        StartGame();
+        Assert.Equal("", ShownEntries());
+
+        EngineHost.Reset();
+        Serve(Act(101, FoodTruck, 1440));
+        StartGame();
+        RunFrames(10);
+        UnityEngine.Object.FindObjectOfType<FoodTruckActivityMainUI>().ClosePanel();
+        Assert.Equal("FoodTruckActivityEntry", ShownEntries());
+
+        Serve(Act(101, FoodTruck, 1440), Act(201, "DailyEvent_Balloon_A", 1440));
+        Manager.RequestActivityList();
+        RunFrames(30);
+        UnityEngine.Object.FindObjectOfType<BalloonActivityMainUI>().ClosePanel();
+        RunFrames(10);
+        Assert.Equal("BalloonActivityEntry,FoodTruckActivityEntry", ShownEntries());
     }
 
     [Fact]
