@@ -35,6 +35,8 @@ public class UserModel
     private List<string> _skins = new List<string>();
     private Dictionary<string, TaskInfo> _tasks = new Dictionary<string, TaskInfo>();
     private Dictionary<string, FriendModel> _friends = new Dictionary<string, FriendModel>();
+    // The paid purchases: store id and UTC seconds of each.
+    private List<KeyValuePair<string, long>> _purchaseRecords = new List<KeyValuePair<string, long>>();
 
     public bool CurrUser { get; private set; }
 
@@ -120,6 +122,10 @@ public class UserModel
         StarInfo = new StarInfo();
         VersionRewardsList = new List<int>();
         LevelStatus = new LevelStatus(this, 1, LevelGroupType.Main);
+        if (currUser)
+        {
+            EventManager.RegisterEvent<PurchaseResult>(MTPurchaseBillingHelper.PurchaseResultEvent, OnPurchaseResult);
+        }
 
         HashSet<Type> types = ReflectionUtils.GetTypesByInterface(typeof(IDataModel));
         foreach (Type type in ReflectionUtils.FilterLeafNodeTypes(types, typeof(IDataModel)))
@@ -279,6 +285,15 @@ public class UserModel
             tasks.Add(task.Id, task.Status.ToString());
         }
         json.Add("tasks", tasks);
+        MTJSONObject purchases = MTJSONObject.CreateList();
+        foreach (KeyValuePair<string, long> record in _purchaseRecords)
+        {
+            MTJSONObject purchase = MTJSONObject.CreateDict();
+            purchase.Add("iapId", record.Key);
+            purchase.Add("time", record.Value);
+            purchases.Add(purchase);
+        }
+        json.Add("purchaseRecords", purchases);
         return json;
     }
 
@@ -325,6 +340,15 @@ public class UserModel
             {
                 TaskStatus status = ParseEnum(tasks.GetString(id, null), TaskStatus.Unactive);
                 _tasks[id] = new TaskInfo(id, status);
+            }
+        }
+        MTJSONObject purchases = json.Get("purchaseRecords");
+        if (purchases != null && purchases.isList)
+        {
+            _purchaseRecords = new List<KeyValuePair<string, long>>();
+            for (int i = 0; i < purchases.count; i++)
+            {
+                _purchaseRecords.Add(new KeyValuePair<string, long>(purchases[i].GetString("iapId", string.Empty), purchases[i].GetLong("time", 0)));
             }
         }
     }
@@ -543,12 +567,35 @@ public class UserModel
     {
     }
 
+    private void OnPurchaseResult(PurchaseResult result)
+    {
+        if (result.code == PurchaseResult.RESULT_CODE_SUCCESS)
+        {
+            _purchaseRecords.Add(new KeyValuePair<string, long>(result.iapKey, TimeUtil.GetUTCTimestamp(true)));
+        }
+    }
+
     /// <summary>
-    /// No purchase records are kept here, so there is none in any time range.
+    /// The store id of the dearest paid purchase made from startTime to endTime, by the price its
+    /// IAPConfig row lists; null when there is none.
     /// </summary>
     public string GetExpensivestPurchaseRecord(int startTime, int endTime)
     {
-        return null;
+        string expensivest = null;
+        decimal highest = -1;
+        foreach (KeyValuePair<string, long> record in _purchaseRecords)
+        {
+            IAPItem item = IAPConfig.Current.GetIAPItemByID(record.Key);
+            decimal price;
+            decimal.TryParse(item == null ? null : new string(item.price.Where(c => char.IsDigit(c) || c == '.').ToArray()),
+                System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out price);
+            if (record.Value >= startTime && record.Value <= endTime && price > highest)
+            {
+                expensivest = record.Key;
+                highest = price;
+            }
+        }
+        return expensivest;
     }
 
     #endregion

@@ -102,6 +102,30 @@ public class PromotionTests : TestEnv
         Assert.Equal(T + 21600 - (paid ? 6200 : 0), Daily.SerializeToJson(UserDataSerializeType.Local).GetLong("DiamondGift_NextGiftTime"));
     }
 
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void PaidGiftStepsTheNextOneUpAndAPurchaseBeforeAGiftStartsDoesNotCount(bool restart)
+    {
+        Start();
+        TimeUtil.SetNowForTest(Now.AddSeconds(1000));
+        Pay(Daily.CurrentGift.iapId);
+        TimeUtil.SetNowForTest(Now.AddSeconds(30000));
+        if (restart)
+        {
+            GameManager.Instance.SaveData();
+            EngineHost.Reset();
+            StartGame();
+        }
+        GameManager.Instance.GotoMapScene();
+        RunFrames(20);
+        Assert.Equal("coinsale499", Daily.CurrentGift.iapKey);
+        TimeUtil.SetNowForTest(Now.AddSeconds(30000 + 21601));
+        GameManager.Instance.GotoMapScene();
+        RunFrames(20);
+        Assert.Equal("coinsale199", Daily.CurrentGift.iapKey);
+    }
+
     [Fact]
     public void DucksOfferComesAfterAPlayedMainLevelOnceADayBeforeTheDailySaleThenTheMotherGiftAndEndsWithTheEvent()
     {
