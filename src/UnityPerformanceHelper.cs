@@ -57,8 +57,9 @@ public class UnityPerformanceHelper : MonoBehaviour
             {
                 return;
             }
-            // Only the last report is remembered, so repeats in a row are sent once, but A, B, A
-            // sends all three.
+            // Only the last report is remembered, with its trace as received, so repeats in a row
+            // are sent once, but A, B, A sends all three.
+            string logStackTrace = stackTrace;
             if (condition != _lastLogCondition || stackTrace != _lastLogStackTrace)
             {
                 // condition: type: message
@@ -146,7 +147,7 @@ public class UnityPerformanceHelper : MonoBehaviour
                 }
 
                 _lastLogCondition = condition;
-                _lastLogStackTrace = stackTrace;
+                _lastLogStackTrace = logStackTrace;
             }
         }
     }
