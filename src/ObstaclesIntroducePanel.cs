@@ -74,7 +74,6 @@ public class ObstaclesIntroducePanel : PopupPanel
         _slideDown.isExecute = true;
 
         _itemConfig = LevelVideoTutorialConfig.Current.GetItem(MTUnity.Singleton<GameManager>.Instance.CurrLevelStatus.Level);
-        Tracker.Instance.TrackBeachGuide(_itemConfig.id.ToString(), "0", _trackType);
         _trackType = "0";
         BeachActivityController controller = MTUnity.Singleton<ActivityManager>.Instance.GetController<BeachActivityController>(ActivityType.Summer_Event_A, false);
         if (controller != null)
@@ -93,6 +92,7 @@ public class ObstaclesIntroducePanel : PopupPanel
                 _vidioLength = 0;
             }
         }
+        Tracker.Instance.TrackBeachGuide(_itemConfig.id.ToString(), "0", _trackType);
         _videoPlayer.Prepare();
         _slideDown.endCallBack = () =>
         {
