@@ -425,9 +425,10 @@ public class OpenGiftView : PopupPanel
 		{
             _data.ClearDelayInfo();
 
-		    // Diamonds advance the batch from their fly callback. Without any diamond, the batch
-		    // advances right away.
+		    // The last diamond to land advances the batch from its fly callback. Without any
+		    // diamond, the batch advances right away.
 		    bool hasFlyToFinishCallbackAction = false;
+		    int flyingDiamonds = 0;
 
             foreach (SystemAwardItemView item in this._items)
 			{
@@ -435,10 +436,11 @@ public class OpenGiftView : PopupPanel
                 if (fp.item.type == SysteItemType.Diamond)
 			    {
 			        hasFlyToFinishCallbackAction = true;
+			        flyingDiamonds++;
                     fp.Fly(delegate()
                     {
                         item.gameObject.SetActive(false);
-                        this.HideAwardItemsFinishCallback(false);
+                        if (--flyingDiamonds == 0) this.HideAwardItemsFinishCallback(false);
                     }, null);
                 }
 			    else
