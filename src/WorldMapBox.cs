@@ -36,8 +36,9 @@ public class WorldMapBox : PopupPanel
             _worldMapPoints[i].SetClickEnable(false);
         }
 
-        // Points start 0.5 s in and 0.1 s apart. Clicks return after the last point's intro length
-        // plus the final delay. With 3 points the final delay is 0.8 s, 0.1 s past the last start.
+        // Points start 0.5 s in and 0.1 s apart. Clicks return after the longest point's intro
+        // length plus the final delay. With 3 points the final delay is 0.8 s, 0.1 s past the last
+        // start.
         _isPlayAnim = true;
         float delay = 0.5f;
         float oneAnimTime = 0;
@@ -47,17 +48,17 @@ public class WorldMapBox : PopupPanel
             string pointName = _worldMapPoints[i].name;
             if (pointName == HopEnvController.Current.newOpenMap)
             {
-                oneAnimTime = _worldMapPoints[i].ShowAnim(WorldMapPointIcon.AnimType.Activing, null, delay);
+                oneAnimTime = Mathf.Max(oneAnimTime, _worldMapPoints[i].ShowAnim(WorldMapPointIcon.AnimType.Activing, null, delay));
                 // Cleared so the unlock animation plays only once.
                 HopEnvController.Current.newOpenMap = string.Empty;
             }
             else if(HopEnvController.Current.IsMapAreaUnlock(pointName))
             {
-                oneAnimTime = _worldMapPoints[i].ShowAnim(WorldMapPointIcon.AnimType.Active, null, delay);
+                oneAnimTime = Mathf.Max(oneAnimTime, _worldMapPoints[i].ShowAnim(WorldMapPointIcon.AnimType.Active, null, delay));
             }
             else
             {
-                oneAnimTime = _worldMapPoints[i].ShowAnim(WorldMapPointIcon.AnimType.Disable, null, delay);
+                oneAnimTime = Mathf.Max(oneAnimTime, _worldMapPoints[i].ShowAnim(WorldMapPointIcon.AnimType.Disable, null, delay));
             }
             _worldMapPoints[i].SetClickCurrentCB(OnClickCurrentMap);
 
