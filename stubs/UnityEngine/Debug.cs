@@ -25,11 +25,12 @@ namespace UnityEngine
         private static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
-            Emit(type, text, type == LogType.Error ? Frames(new StackTrace(2, true), false) : string.Empty);
+            Emit(type, text, type == LogType.Error ? Frames(new StackTrace(1, true), false) : string.Empty);
         }
 
         // The frames as the engine writes them, one a line, up to the stand-in's reflection call:
-        // "Class:Method ()" for an error, "Class.Method (params) (at file:line)" for an exception.
+        // "Class:Method ()" for an error, from its Debug:LogError frame on, "Class.Method (params)
+        // (at file:line)" for an exception.
         private static string Frames(StackTrace trace, bool exception)
         {
             StringBuilder sb = new StringBuilder();
