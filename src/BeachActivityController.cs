@@ -952,6 +952,7 @@ public class BeachActivityController : ActivityController
 
         EventManager.UnregisterEvent(ENTERY_ACTIVITY_MAP, EnteryBeachMap);
         EventManager.UnregisterEvent(LEAVE_ACTIVITY_MAP, LeaveBeachMap);
+        EventManager.UnregisterEvent(ON_SANDCASTLE_CLICK_EVENT, OnSandCastleClicked);
         UpdateBtnStatus();
         _isInited = false;
     }
@@ -965,6 +966,7 @@ public class BeachActivityController : ActivityController
             _isInited = false;
             EventManager.UnregisterEvent(ENTERY_ACTIVITY_MAP, EnteryBeachMap);
             EventManager.UnregisterEvent(LEAVE_ACTIVITY_MAP, LeaveBeachMap);
+            EventManager.UnregisterEvent(ON_SANDCASTLE_CLICK_EVENT, OnSandCastleClicked);
             UpdateBtnStatus();
             LeaveBeachMap();
         }     
@@ -1021,8 +1023,9 @@ public class BeachActivityController : ActivityController
         // Covers a stage that was finished but whose gift view never closed, e.g. the game was
         // quit. Awards are sent once per stage (tracked by SetGotPeriodAwards), then the stage
         // advances. Any extra wins are carried over by subtracting the stage size instead of
-        // setting winCount to zero.
-        if (_userModel.winCount >= levelIds.Count)
+        // setting winCount to zero. While a gift view is still pending, its closing advances the
+        // stage instead.
+        if (_userModel.winCount >= levelIds.Count && _awardsCache == null)
         {
             if (_userModel.GetIsGotPeriodAwards(_userModel.period) == false)
             {

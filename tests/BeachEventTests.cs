@@ -25,14 +25,15 @@ public class BeachEventTests : TestEnv
         return game;
     }
 
-    // Plays a level of the beach group (or of status): 1 won, 2 lost, 0 left without a move.
-    private static void Level(int result, LevelStatus status = null)
+    // Plays a level of the beach group (or of status): 1 won, 2 lost, 0 left without a move; home: the map is left at once.
+    private static void Level(int result, LevelStatus status = null, bool home = false)
     {
         GameManager.Instance.GotoLevelScene(status ?? ActivityManager.Instance.GetLevelStatus(LevelGroupType.BeachActivity));
         ActivityManager.Instance.OnLevelStart();
         if (result == 1) ActivityManager.Instance.OnLevelWin();
         if (result == 0) ActivityManager.Instance.OnLevelLeaveWithoutMove();
         GameManager.Instance.GotoMapScene();
+        if (home) MapUI.OnHomeBtnClocked();
         RunFrames(30);
     }
 
@@ -45,8 +46,10 @@ public class BeachEventTests : TestEnv
         }
     }
 
-    [Fact]
-    public void ThreeWonLevelsGiveTheStageAwardsOnceAndTheEntryLeadsBack()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ThreeWonLevelsGiveTheStageAwardsOnceAndTheEntryLeadsBack(bool homeBeforeTheGift)
     {
         GameManager game = StartOnBeachMap();
         Assert.Equal("1-1", MapUI.levelLabel.text);
@@ -54,7 +57,12 @@ public class BeachEventTests : TestEnv
         for (int i = 0; i < 3; i++)
         {
             Assert.NotNull(ActivityManager.Instance.GetLevelStatus(ActivityManager.Instance.GetLevelId(LevelGroupType.BeachActivity)));
-            Level(1);
+            Level(1, null, homeBeforeTheGift && i == 2);
+        }
+        if (homeBeforeTheGift)
+        {
+            BeachActivityEntry.Instance.OnClick();
+            RunFrames(30);
         }
         CloseGiftView();
         Assert.False(EntriesShown);
