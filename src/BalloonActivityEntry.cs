@@ -101,8 +101,8 @@ public class BalloonActivityEntry : ActivityEntry {
 			}
 
             if (MTUnity.Singleton<ActivityManager>.Instance.GetIsShowMapEntry(this.GetActivityType())) {
-                // Hides the entry when the icon for period 0 or 2 has not been built yet.
-                if ((this._userModel.period == 0 && this.icon1 == null) || (this._userModel.period == 2 && this.icon2 == null)) {
+                // Hides the entry when the icon for its period has not been built yet.
+                if ((this._userModel.period != 2 && this.icon1 == null) || (this._userModel.period == 2 && this.icon2 == null)) {
                     Hide(false);
                 } else {
                     Show();

@@ -11,7 +11,7 @@ using Spine.Unity;
 public class BeachActivityEntry : ActivityEntry
 {
     private Text timeLabel = null;
-    private double _lastTimeLeft = 0;
+    private double _lastTimeLeft = -1;
     private BeachActivityUserModel _userModel = null;
     public static BeachActivityEntry Instance { get; private set; }
 

@@ -38,7 +38,8 @@ public class BeachActivityMainUI : PopupPanel
     private void ShowDecos()
     {
         // Each deco plays "in" once, then switches to "still" on completion. The handler
-        // unsubscribes itself so the later "out" animation does not restart "still".
+        // unsubscribes itself, or HideDecos does, so the later "out" animation does not restart
+        // "still".
         decoL.AnimationState.SetAnimation(0, "in", false);
         decoL.AnimationState.Complete += OnDecoLShowComplete;
 
@@ -67,6 +68,8 @@ public class BeachActivityMainUI : PopupPanel
 
     private void HideDecos()
     {
+        decoL.AnimationState.Complete -= OnDecoLShowComplete;
+        decoR.AnimationState.Complete -= OnDecoRShowComplete;
         decoL.AnimationState.SetAnimation(0, "out", false);
         decoR.AnimationState.SetAnimation(0, "out", false);
     }
@@ -80,7 +83,7 @@ public class BeachActivityMainUI : PopupPanel
     {
         if (_userModel == null)
         {
-            ClosePanel();
+            if (!IsHiding()) ClosePanel();
             return;
         }
 

@@ -17,7 +17,7 @@ public class BeachActivityMapUI : MapUIBase
     public Text levelLabel = null;
     public GameObject levelBtn = null;
 
-    double _lastTimeLeft = 0;
+    double _lastTimeLeft = -1;
     private BeachActivityUserModel _userModel = null;
 
     private static BeachActivityMapUI _instance = null;

@@ -119,8 +119,8 @@ public class BeachActivityStatusUI : PopupPanel
         if (p3SkinShadow.gameObject.activeSelf) p3SkinShadow.sprite = Singleton<AssetBundleManager>.Instance.LoadAsset<Sprite>(string.Format("Assets/Art/AbResources/Activity/BeachPartyEvent/{0}Shadow.png", _skinAwardItemTypes[2]), null);
         
         if(p1Skin.gameObject.activeSelf) p1Skin.sprite = AssetUtility.CreateSystemItem(SysteItemType.Skin, _skinAwardItemName[0]);
-        if(p1Skin.gameObject.activeSelf) p2Skin.sprite = AssetUtility.CreateSystemItem(SysteItemType.Skin, _skinAwardItemName[1]);
-        if(p1Skin.gameObject.activeSelf) p3Skin.sprite = AssetUtility.CreateSystemItem(SysteItemType.Skin, _skinAwardItemName[2]);
+        if(p2Skin.gameObject.activeSelf) p2Skin.sprite = AssetUtility.CreateSystemItem(SysteItemType.Skin, _skinAwardItemName[1]);
+        if(p3Skin.gameObject.activeSelf) p3Skin.sprite = AssetUtility.CreateSystemItem(SysteItemType.Skin, _skinAwardItemName[2]);
     }
 
     public void ClosePanel()
