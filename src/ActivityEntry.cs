@@ -99,7 +99,7 @@ public abstract class ActivityEntry : MapButtonEntry
 			{
 				if(GetConfigOpenTime() == compareActivityEntry.GetConfigOpenTime())
 				{
-					return GetActivityType() > compareActivityEntry.GetActivityType() ? -1 : 1;
+					return compareActivityEntry.GetActivityType().CompareTo(GetActivityType());
 				}
 				return GetConfigOpenTime() > compareActivityEntry.GetConfigOpenTime() ? -1 : 1;
 			}

@@ -19,8 +19,8 @@ public class FindDucksActivityController : ActivityController
     public const int REWARD_DUCK_COUNT = 5;
     /// <summary>
     /// Shared static instance. CheckMapSceneAutoShow rewrites num to ENEGY_TIME times the pending
-    /// award count (2 pending gives 7200), and UpdateDucksCountAndCheckSendAwards passes this same
-    /// instance to GetAward.
+    /// award count (2 pending gives 7200), so UpdateDucksCountAndCheckSendAwards grants each award
+    /// as a new item of one ENEGY_TIME.
     /// </summary>
     public static SystemAwardItem ENEGY_AWARD_ITEM = new SystemAwardItem(SysteItemType.UnlimitEnergy, 0, 3600);
     public const int ENEGY_TIME = 3600;
@@ -312,7 +312,7 @@ public class FindDucksActivityController : ActivityController
             {
                 // float.MaxValue keeps the delay until ClearDelayInfos removes it.
                 _delayInfoEnergys.Add(UserInfo.Current.energyPropertyView.AddDelayInfo(float.MaxValue, new EnergyStruct(0, ENEGY_TIME), true));
-                GameManager.Instance.User.GetAward(ENEGY_AWARD_ITEM, TrackGotSource.FindDucksActivity);
+                GameManager.Instance.User.GetAward(new SystemAwardItem(SysteItemType.UnlimitEnergy, 0, ENEGY_TIME), TrackGotSource.FindDucksActivity);
                 Tracker.Instance.TrackGetDuckRewards(GetConfig().Id.ToString());
                 _userModel.awardReceivedCount++;
             }

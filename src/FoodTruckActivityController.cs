@@ -611,6 +611,7 @@ public class FoodTruckActivityController : ActivityController
 		if (!_userModel.isClosed) {
 			base.Kill ();
 			_isInited = false;
+			EventManager.UnregisterEvent<HopEnvStatus>(HopEnvController.StatusUpdateEvent, OnHopEnvStatusChanged);
 			_needShowLevelRewardUI = false;
 			_shouldRefreshCustomers = false;
 			// This stops DelayOption from sending the closing mail.

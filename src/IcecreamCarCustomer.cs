@@ -107,6 +107,8 @@ public class IcecreamCarCustomer : MonoBehaviour
         {
             return;
         }
+        // Set first, so a Wait that moves on at once keeps the ChangeWaitPoint it sets.
+        state = newState;
 
         switch (newState)
         {
@@ -192,8 +194,6 @@ public class IcecreamCarCustomer : MonoBehaviour
                 WaitPoint = null;
                 break;
         }
-
-        state = newState;
     }
 
     void CheckNextWaitPoint()

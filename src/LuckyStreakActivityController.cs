@@ -76,7 +76,9 @@ public class LuckyStreakActivityController : ActivityController
         {
             EventManager.RegisterEvent<HopEnvStatus>(HopEnvController.StatusUpdateEvent, OnHopEnvStatusChanged);
 
-			// The empty placeholder keeps each list's index equal to its streak count.
+			// The empty placeholder keeps each list's index equal to its streak count. A new round
+			// starts the lists again.
+			_awardsConf.Clear();
 			_awardsConf.Add(new List<SystemAwardItem>());
 			List<SystemAwardItem> winFirstConf = new List<SystemAwardItem>();
 			winFirstConf.Add(new SystemAwardItem(SysteItemType.AutoStartProp, AutoStartPropType.Square, 1));

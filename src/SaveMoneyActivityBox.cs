@@ -160,7 +160,7 @@ public class SaveMoneyActivityBox : PopupPanel, MTPurchaseManagerPurchaseListene
 
     void Update()
     {
-        if (_lastTimeLeft != activityUserModel.timeLeft)
+        if (controller != null && _lastTimeLeft != activityUserModel.timeLeft)
         {
             _time.text = UserInfo.FormatUnlimitedTime((int)activityUserModel.timeLeft);
             _lastTimeLeft = activityUserModel.timeLeft;

@@ -301,7 +301,8 @@ public class ToyCarRacingActivityController : ActivityController
             {
                 Singleton<GameManager>.Instance.User.GetAward(item, TrackGotSource.ToyCarActivity);
                 // Only boxed rewards (id above 0) hold the gold or energy display change, so it
-                // can be released by the gift view. Only the last delay info of each kind is kept.
+                // can be released by the gift view. Only the last delay info of each kind is kept;
+                // an earlier energy one is released.
                 if (id > 0)
                 {
                     if (item.type == SysteItemType.Diamond)
@@ -314,11 +315,13 @@ public class ToyCarRacingActivityController : ActivityController
                     else if (item.type == SysteItemType.Energy)
                     {
                         PropertyViewDelayInfo<EnergyStruct> delayInfo = UserInfo.Current.energyPropertyView.AddDelayInfo(float.MaxValue, new EnergyStruct(item.num, 0), true);
+                        UserInfo.Current.energyPropertyView.RemoveDelayInfo(currEnergyDelayInfo);
                         currEnergyDelayInfo = delayInfo;
                     }
                     else if (item.type == SysteItemType.UnlimitEnergy)
                     {
                         PropertyViewDelayInfo<EnergyStruct> delayInfo = UserInfo.Current.energyPropertyView.AddDelayInfo(float.MaxValue, new EnergyStruct(0, item.num), true);
+                        UserInfo.Current.energyPropertyView.RemoveDelayInfo(currEnergyDelayInfo);
                         currEnergyDelayInfo = delayInfo;
                     }
                 }
@@ -621,6 +624,13 @@ public class ToyCarRacingActivityController : ActivityController
             if (_userModel.awardsGotLog[3] == ToyCarRacingActivityUserModel.GotLogStatus.GotFinished)
             {
                 this.ShowOpenGiftView(4, ToyCarActivityConfig.Current.GetTeamAwards(), Singleton<UIManager>.Instance.GetHolderByType(UIHolderType.Effect));
+            }
+            else
+            {
+                // No gift view will close, so its closing steps run here.
+                this.UpdateBtnStatus();
+                this.UpdateMapCar();
+                this.CheckNextToyCarRacingActivity();
             }
         }
     }

@@ -175,13 +175,14 @@ public class ToyCarRacingActivityEntry : ActivityEntry
     }
 
     /// <summary>
-    /// Runs the completion path so the caller's callback still fires. Shake sees the object
-    /// inactive and calls OnFlyPillowComplete directly.
+    /// Runs the completion path so the caller's callback still fires, and drops a held-back
+    /// animation. Shake sees the object inactive and calls OnFlyPillowComplete directly.
     /// </summary>
     private void OnDisable()
     {
         if (isPlayingAnim)
         {
+            _playCollectAnimAfterShown = false;
             OnSpineComplete(null);
         }
     }
@@ -296,9 +297,11 @@ public class ToyCarRacingActivityEntry : ActivityEntry
 
         if (_onFlyPillowComplete != null)
         {
-            _onFlyPillowComplete();
-            // Cleared after running, so each FlyPillow callback fires at most once.
+            Action onComplete = _onFlyPillowComplete;
+            // Cleared before running, so each FlyPillow callback fires at most once and one that
+            // the callback stores is kept.
             _onFlyPillowComplete = null;
+            onComplete();
         }
     }
 }

@@ -57,6 +57,15 @@ public class FindDucksEventTests : TestEnv
         Assert.Equal(0, _ducks.GetDelayInfoEnergyCount());
         Assert.Null(GameObject.Find("MapScene/uiRoot/BoxHolder/FindDucksActivityMapEnegyUI"));
         Assert.Equal(1, Count("show FindDucksActivityMapEnegyUI"));
+
+        // Two hours in one popup, then a later award gives one hour.
+        _model.ducksCache = 9;
+        Tap(1);
+        RunFrames(20);
+        Close("FindDucksActivityMapEnegyUI");
+        _model.ducksCache = 4;
+        Tap(1);
+        Assert.Equal(new[] { 4, 4 * 3600 }, new[] { _model.awardReceivedCount, GameManager.Instance.User.UnlimitEnergyLeftTime });
     }
 
     [Fact]

@@ -64,6 +64,12 @@ public class FoodTruckEventTests : TestEnv
         Assert.Equal(new[] { queue[0], queue[1], null }, queue.Distinct());
         Assert.False(queue[0].gameObject.activeSelf || queue[1].gameObject.activeSelf);
         Assert.Equal("stillC", car.spine.AnimationName);
+
+        // A customer placed two points back walks up to the front and is served.
+        queue[0].gameObject.SetActive(true);
+        queue[0].Init(car.WaitPoints[2]);
+        RunFrames(40);
+        Assert.False(queue[0].gameObject.activeSelf);
     }
 
     [Theory]

@@ -5,6 +5,7 @@ using Xunit;
 
 public class LuckyStreakEventTests : TestEnv
 {
+    private const string Streak = "{\"activities\":[{\"activityID\":301,\"type\":\"DailyEvent_LuckyStreak\",\"level\":0,\"task\":\"\",\"startAt\":1700000000,\"endAt\":4102444800,\"duration\":1440}]}";
     private readonly List<string> _logs = new List<string>();
     private GameManager _game;
     private LuckyStreakActivityController _ctrl;
@@ -16,7 +17,7 @@ public class LuckyStreakEventTests : TestEnv
     // Starts with the event up to the intro's start; unless told, on past the intro and its panel.
     private void Start(bool pastIntro = true)
     {
-        UseServerData("{\"activities\":[{\"activityID\":301,\"type\":\"DailyEvent_LuckyStreak\",\"level\":0,\"task\":\"\",\"startAt\":1700000000,\"endAt\":4102444800,\"duration\":1440}]}");
+        UseServerData(Streak);
         Application.logMessageReceived += (condition, stackTrace, type) => _logs.Add(condition);
         _game = new GameObject("GameManager").AddComponent<GameManager>();
         for (int i = 0; i < 50 && !_logs.Contains("Tracker.TrackOpenLS(301)"); i++)
@@ -95,19 +96,27 @@ public class LuckyStreakEventTests : TestEnv
     }
 
     [Theory]
-    [InlineData(2, "AutoStartProp:Squarex1,AutoStartProp:Linex1", "3")]
-    [InlineData(0, "", "1")]
-    [InlineData(9, "AutoStartProp:Squarex2,AutoStartProp:Linex2,AutoStartProp:ColorBombx2", "6")]
-    public void AwardsInALevelFollowTheStreakBeforeIt(int streak, string awards, string trackedTier)
+    [InlineData(2, "AutoStartProp:Squarex1,AutoStartProp:Linex1", "3", 301)]
+    [InlineData(0, "", "1", 301)]
+    [InlineData(9, "AutoStartProp:Squarex2,AutoStartProp:Linex2,AutoStartProp:ColorBombx2", "6", 301)]
+    [InlineData(9, "AutoStartProp:Squarex2,AutoStartProp:Linex2,AutoStartProp:ColorBombx2", "6", 302)]
+    public void AwardsInALevelFollowTheStreakBeforeIt(int streak, string awards, string trackedTier, int round)
     {
         Start();
+        if (round != 301)
+        {
+            // A new round of the event: the same controller starts again.
+            UseServerData(Streak.Replace("301", round.ToString()));
+            ActivityManager.Instance.RequestActivityList();
+            RunFrames(50);
+        }
         Model.streakCount = streak;
         Level(true, true, () =>
         {
             Assert.Equal(streak, _ctrl.GetStreakCount(true));
             Assert.Equal(awards, string.Join(",", _ctrl.GetAwards(true)));
         });
-        Assert.Contains("Tracker.TrackGotLSRewards(" + trackedTier + ", 301)", _logs);
+        Assert.Contains("Tracker.TrackGotLSRewards(" + trackedTier + ", " + round + ")", _logs);
     }
 
     [Theory]

@@ -102,5 +102,16 @@ public class PiggyBankTests : TestEnv
         RunFrames(5);
         Assert.False(entry.gameObject.activeInHierarchy);
         Assert.Null(Box());
+
+        // After a restart the closed event has no controller; a box shown then runs without errors.
+        GameManager.Instance.SaveData();
+        EngineHost.Reset();
+        Application.logMessageReceived += (condition, stackTrace, type) => _logs.Add(condition);
+        StartGame();
+        Assert.Null(ActivityManager.Instance.GetController(ActivityType.DailyEvent_SaveMoney));
+        PopupPanelManager.Current.ShowSaveMoneyActivityBox(false);
+        RunFrames(5);
+        Assert.NotNull(Box());
+        Assert.DoesNotContain(_logs, l => l.StartsWith("NullReferenceException"));
     }
 }

@@ -159,6 +159,7 @@ public class TimedActivityTests : TestEnv
         while (group.GetChild(i).name != "FindDucksActivityEntry" && group.GetChild(i).name != "FoodTruckActivityEntry")
             i++;
         Assert.Equal(ducksFirst ? "FindDucksActivityEntry" : "FoodTruckActivityEntry", group.GetChild(i).name);
+        Assert.Equal(0, FoodTruckActivityEntry.Instance.CompareTo(FoodTruckActivityEntry.Instance));
     }
 
     [Fact]

@@ -80,18 +80,39 @@ public class ToyCarEventTests : TestEnv
         Assert.Equal("350", Object.FindObjectOfType<ToyCarRacingActivityMainUI>().cars[1].scoreLabel.text);
         Assert.Equal(50, game.User.Cash);
         Assert.Equal(new[] { 2, 1, 0, 0 }, Model.awardsGotLog);
+
+        // A box with energy and unlimited energy holds the energy display only until the map clears it.
+        ToyCarRacingActivityController race = ActivityManager.Instance.GetController<ToyCarRacingActivityController>(ActivityType.ToyCarEvent);
+        race.SendAwards(2, new List<SystemAwardItem> { new SystemAwardItem(SysteItemType.Energy, 0, 5), new SystemAwardItem(SysteItemType.UnlimitEnergy, 0, 1800) });
+        race.ClearDelayInfos();
+        Assert.False(UserInfo.Current.energyPropertyView.HasDelayInfo);
+    }
+
+    [Fact]
+    public void ACollectStartedByTheLastCollectsCallbackRunsItsOwn()
+    {
+        Restart(Race, "\"period\":0,\"carId\":0,\"score\":0", Car2 + "0");
+        RunFrames(10);
+        ToyCarRacingActivityEntry entry = ToyCarRacingActivityEntry.Instance;
+        int fired = 0;
+        entry.FlyPillow(5, () => entry.FlyPillow(3, () => fired++));
+        RunFrames(40);
+
+        Assert.Equal(1, fired);
     }
 
     [Theory]
-    [InlineData("999", 300, "E_DailyEvent_RaceTrack_Winner")]
-    [InlineData("0", 0, "E_DailyEvent_RaceTrack_NonWinner")]
-    public void ClosingGivesTheTeamAwardOnlyToTheWinner(string score, int cash, string cutscene)
+    [InlineData("999", 300, "E_DailyEvent_RaceTrack_Winner", 201)]
+    [InlineData("0", 0, "E_DailyEvent_RaceTrack_NonWinner", 202)]
+    public void ClosingGivesTheTeamAwardOnlyToTheWinner(string score, int cash, string cutscene, int configAfter)
     {
-        GameManager game = Restart("{\"activities\":[]}", "\"period\":0,\"carId\":0,\"score\":0", Car2 + score, "\"headPicPath\":\"\",\"score\":0", "\"headPicPath\":\"\",\"score\":100");
+        // The next race is listed; it waits until the closing ends (the winner's gift view is open).
+        GameManager game = Restart(Race.Replace("201", "202"), "\"period\":0,\"carId\":0,\"score\":0", Car2 + score, "\"headPicPath\":\"\",\"score\":0", "\"headPicPath\":\"\",\"score\":100");
         RunFrames(10);
 
         Assert.Equal(cash, game.User.Cash);
         Assert.Contains(cutscene, _cutscenes);
+        Assert.Equal(configAfter, ActivityManager.Instance.GetController(ActivityType.ToyCarEvent).GetConfig().Id);
     }
 
     [Theory]
