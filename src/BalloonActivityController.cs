@@ -220,14 +220,17 @@ public class BalloonActivityController : ActivityController {
 
             if (award.type == SysteItemType.Diamond) {
                 // A float.MaxValue delay holds the shown gold or energy at its old value until the
-                // gift view releases it. ClearDelayInfos drops leftovers on the next map entry.
+                // gift view releases it; an earlier energy one is released here. ClearDelayInfos
+                // drops leftovers on the next map entry.
                 PropertyViewDelayInfo<int> delayInfo = UserInfo.Current.goldPropertyView.AddDelayInfo(float.MaxValue, award.num);
                 currGoldDelayInfo = delayInfo;
             } else if (award.type == SysteItemType.Energy) {
                 PropertyViewDelayInfo<EnergyStruct> delayInfo = UserInfo.Current.energyPropertyView.AddDelayInfo(float.MaxValue, new EnergyStruct(award.num, 0));
+                UserInfo.Current.energyPropertyView.RemoveDelayInfo(currEnergyDelayInfo);
                 currEnergyDelayInfo = delayInfo;
             } else if (award.type == SysteItemType.UnlimitEnergy) {
                 PropertyViewDelayInfo<EnergyStruct> delayInfo = UserInfo.Current.energyPropertyView.AddDelayInfo(float.MaxValue, new EnergyStruct(0, award.num));
+                UserInfo.Current.energyPropertyView.RemoveDelayInfo(currEnergyDelayInfo);
                 currEnergyDelayInfo = delayInfo;
             }
         }

@@ -438,18 +438,20 @@ public class BeachActivityController : ActivityController
                 {
                     // float.MaxValue holds back the on-screen gold until the delay info is
                     // removed, so the gift view can animate the gain. Only the last delay info of
-                    // each kind is kept for removal.
+                    // each kind is kept for removal; an earlier energy one is released.
                     PropertyViewDelayInfo<int> gotDelayInfo = UserInfo.Current.goldPropertyView.AddDelayInfo(float.MaxValue, item.num, true);
                     _currGoldDelayInfo = gotDelayInfo;
                 }
                 else if (item.type == SysteItemType.Energy)
                 {
                     PropertyViewDelayInfo<EnergyStruct> gotDelayInfo = UserInfo.Current.energyPropertyView.AddDelayInfo(float.MaxValue, new EnergyStruct(item.num, 0), true);
+                    UserInfo.Current.energyPropertyView.RemoveDelayInfo(_currEnergyDelayInfo);
                     _currEnergyDelayInfo = gotDelayInfo;
                 }
                 else if (item.type == SysteItemType.UnlimitEnergy)
                 {
                     PropertyViewDelayInfo<EnergyStruct> gotDelayInfo = UserInfo.Current.energyPropertyView.AddDelayInfo(float.MaxValue, new EnergyStruct(0, item.num), true);
+                    UserInfo.Current.energyPropertyView.RemoveDelayInfo(_currEnergyDelayInfo);
                     _currEnergyDelayInfo = gotDelayInfo;
                 }
             }
