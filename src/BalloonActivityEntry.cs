@@ -22,7 +22,7 @@ public class BalloonActivityEntry : ActivityEntry {
 
 	Spine.Unity.SkeletonGraphic _bombSpine;
 	Text _bombSpineTxt;
-	Text _bombCount;
+	Text _bombCountText;
 
     /// <summary>
     /// -1 forces the first label write unless timeLeft is exactly -1.
@@ -52,7 +52,7 @@ public class BalloonActivityEntry : ActivityEntry {
                     if (this.icon2 == null) {
                         this.icon2 = Instantiate(MTUnity.Singleton<AssetBundleManager>.Instance.LoadAsset<GameObject>("Assets/Art/AbResources/Activity/DailyEventBalloon/BalloonEntryStatus2.prefab"));
                         this.timeLabel = icon2.transform.Find("Icon/Time").GetComponent<Text>();
-						this._bombCount = icon2.transform.Find("Icon/Text").GetComponent<Text>();
+						this._bombCountText = icon2.transform.Find("Icon/Text").GetComponent<Text>();
 						this._bombSpine = icon2.transform.Find("BombSpine").GetComponent<Spine.Unity.SkeletonGraphic>();
                         // The bomb effect and its "+n" text start hidden; PlayBombSpine reveals
                         // them.
@@ -130,8 +130,8 @@ public class BalloonActivityEntry : ActivityEntry {
                 this._pbrText.text = string.Format("<color=#009933>{0}</color>/{1}", this._userModel.bombCount - bombAdd, this._pbr.MaxValue);
 			}
 
-			if (this._bombCount != null) {
-                this._bombCount.text = (this._userModel.bombCount - bombAdd).ToString();
+			if (this._bombCountText != null) {
+                this._bombCountText.text = (this._userModel.bombCount - bombAdd).ToString();
 			}
 
 			this.PlayBombSpine(bombAdd);
@@ -141,8 +141,8 @@ public class BalloonActivityEntry : ActivityEntry {
                 this._pbrText.text = string.Format("<color=#009933>{0}</color>/{1}", this._userModel.bombCount, this._pbr.MaxValue);
 			}
 
-			if (this._bombCount != null) {
-				this._bombCount.text = this._userModel.bombCount.ToString();
+			if (this._bombCountText != null) {
+				this._bombCountText.text = this._userModel.bombCount.ToString();
 			}
 		}
 	}
@@ -203,8 +203,8 @@ public class BalloonActivityEntry : ActivityEntry {
             }
 		}
 
-		if (this._bombCount != null) {
-			this._bombCount.text = this._userModel.bombCount.ToString();
+		if (this._bombCountText != null) {
+			this._bombCountText.text = this._userModel.bombCount.ToString();
 		}
 	}
 

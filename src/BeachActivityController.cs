@@ -392,8 +392,8 @@ public class BeachActivityController : ActivityController
                 // Seconds left before the shovels refill. With energyRecoverSec 3600 and 3000 s
                 // since the timer started, 600 is shown. Zero or less refills to MAX_ENERGY_COUNT
                 // and clears the start time, which stops this check.
-                int amount = BeachActivityConfig.Current.energyRecoverSec - (int)(_userModel.lastRefreshTime - _userModel.energyRecoverStartTime);
-                if (amount <= 0)
+                int secondsToWait = BeachActivityConfig.Current.energyRecoverSec - (int)(_userModel.lastRefreshTime - _userModel.energyRecoverStartTime);
+                if (secondsToWait <= 0)
                 {
                     _userModel.energyRecoverStartTime = 0;
                     _userModel.energyLeft = MAX_ENERGY_COUNT;
@@ -405,7 +405,7 @@ public class BeachActivityController : ActivityController
                 }
                 else
                 {
-                    ModelBinder.OnPropChanged(ENERGY_RECOVER_SEC_PROP_KEY, amount);
+                    ModelBinder.OnPropChanged(ENERGY_RECOVER_SEC_PROP_KEY, secondsToWait);
                 }
             }
 
@@ -1086,25 +1086,25 @@ public class BeachActivityController : ActivityController
     public override int GetLevelId()
     {
         List<int> levelIds = BeachActivityConfig.Current.GetLevels(_userModel.period);
-        int __count = _userModel.winCount;
+        int levelIndex = _userModel.winCount;
 
         // Once every level of a stage is won but the stage has not advanced yet, this looks ahead
         // to the first level of the next stage. In the last stage (period 2) it stays on that
         // stage's final level, so the index never runs past the list. Example: a 5-level stage
         // with winCount 5 in period 0 gives the first level of period 1.
-        if (__count >= levelIds.Count)
+        if (levelIndex >= levelIds.Count)
         {
             if (_userModel.period == 2)
             {
-                __count = levelIds.Count - 1;
+                levelIndex = levelIds.Count - 1;
             }
             else
             {
                 levelIds = BeachActivityConfig.Current.GetLevels(_userModel.period + 1);
-                __count = 0;
+                levelIndex = 0;
             }
         }
-        return levelIds[__count];
+        return levelIds[levelIndex];
     }
 
     public override void OnPrepareQuitGame()

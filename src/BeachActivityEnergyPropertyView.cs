@@ -33,11 +33,11 @@ public class BeachActivityEnergyPropertyView : EnergyPropertyBaseView
         int count = model.energyLeft;
         // Amounts from delay entries whose Check() is still false are held back from the shown
         // count.
-        foreach (PropertyViewDelayInfo<EnergyStruct> pvdi in DelayInfo)
+        foreach (PropertyViewDelayInfo<EnergyStruct> delayInfo in DelayInfo)
         {
-            if (!pvdi.Check())
+            if (!delayInfo.Check())
             {
-                count -= pvdi.Value.num;
+                count -= delayInfo.Value.num;
             }
         }
 
