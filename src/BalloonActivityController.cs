@@ -222,8 +222,7 @@ public class BalloonActivityController : ActivityController {
                 // A float.MaxValue delay holds the shown gold or energy at its old value until the
                 // gift view releases it; an earlier energy one is released here. ClearDelayInfos
                 // drops leftovers on the next map entry.
-                PropertyViewDelayInfo<int> delayInfo = UserInfo.Current.goldPropertyView.AddDelayInfo(float.MaxValue, award.num);
-                currGoldDelayInfo = delayInfo;
+                currGoldDelayInfo = UserInfo.Current.goldPropertyView.AddDelayInfo(float.MaxValue, award.num);
             } else if (award.type == SysteItemType.Energy) {
                 PropertyViewDelayInfo<EnergyStruct> delayInfo = UserInfo.Current.energyPropertyView.AddDelayInfo(float.MaxValue, new EnergyStruct(award.num, 0));
                 UserInfo.Current.energyPropertyView.RemoveDelayInfo(currEnergyDelayInfo);
@@ -401,7 +400,7 @@ public class BalloonActivityController : ActivityController {
             if (_mapBalloon == null && IsResReady) {
                 var prefab = AssetBundleManager.Instance.LoadAsset<UnityEngine.GameObject>(MAP_BALLOON_PREFAB);
                 if (prefab != null) {
-                    var inst = UnityEngine.Object.Instantiate(prefab) as UnityEngine.GameObject;
+                    var inst = UnityEngine.Object.Instantiate(prefab);
                     inst.name = "DailyEventBalloon_Map";
                     // DontDestroyOnLoad keeps the balloon across scene loads. It is destroyed only
                     // in the else branch below.

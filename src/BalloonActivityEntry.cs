@@ -190,7 +190,7 @@ public class BalloonActivityEntry : ActivityEntry {
 		if (this._pbr != null) {
             // The bar is clamped to MaxValue while the text shows the uncapped count, e.g.
             // "12/10".
-            this._pbr.SetValueTween(Mathf.Min((float)this._userModel.bombCount, this._pbr.MaxValue), new System.Action(OnPbrTweenComplete));
+            this._pbr.SetValueTween(Mathf.Min(this._userModel.bombCount, this._pbr.MaxValue), OnPbrTweenComplete);
             this._pbrText.text = string.Format("<color=#009933>{0}</color>/{1}", this._userModel.bombCount, this._pbr.MaxValue);
 		} else {
 			// The period 2 icon has no bar to tween, so the flag clears and the controller resumes

@@ -439,8 +439,7 @@ public class BeachActivityController : ActivityController
                     // float.MaxValue holds back the on-screen gold until the delay info is
                     // removed, so the gift view can animate the gain. Only the last delay info of
                     // each kind is kept for removal; an earlier energy one is released.
-                    PropertyViewDelayInfo<int> gotDelayInfo = UserInfo.Current.goldPropertyView.AddDelayInfo(float.MaxValue, item.num, true);
-                    _currGoldDelayInfo = gotDelayInfo;
+                    _currGoldDelayInfo = UserInfo.Current.goldPropertyView.AddDelayInfo(float.MaxValue, item.num, true);
                 }
                 else if (item.type == SysteItemType.Energy)
                 {
