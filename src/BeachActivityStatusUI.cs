@@ -31,8 +31,8 @@ public class BeachActivityStatusUI : PopupPanel
 
     public static BeachActivityStatusUI instance { get; private set; }
 
-    private string[] _skinAwardItemTypes = new string[3];
-    private string[] _skinAwardItemName = new string[3];
+    private string[] _skinAwardItemTypes = new string[BeachActivityController.PERIOD_AMOUNT];
+    private string[] _skinAwardItemName = new string[BeachActivityController.PERIOD_AMOUNT];
 
     protected override void OnDestroy()
     {
@@ -47,7 +47,7 @@ public class BeachActivityStatusUI : PopupPanel
         // For each stage, a Skin award's subtype is kept whole for the item icon. Its text before
         // the first underscore is kept for the shadow sprite path, so "crab_red" gives "crab".
         // With several skins in a stage the last one wins. With none, the entries stay null.
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < BeachActivityController.PERIOD_AMOUNT; ++i)
         {
             List<SystemAwardItem> awardItems = BeachActivityConfig.Current.GetAwards(i);
             foreach(SystemAwardItem item in awardItems)

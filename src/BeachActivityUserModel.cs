@@ -65,7 +65,7 @@ public class BeachActivityUserModel : ActivityUserModel
     {
         if (_isGotPeriodAwards == null)
         {
-            _isGotPeriodAwards = new bool[3];
+            _isGotPeriodAwards = new bool[BeachActivityController.PERIOD_AMOUNT];
         }
         _isGotPeriodAwards[period] = value;
     }
@@ -79,7 +79,7 @@ public class BeachActivityUserModel : ActivityUserModel
         lastWinCount = 0;
         
         // A fresh run starts with 3 energy.
-        energyLeft = 3;
+        energyLeft = BeachActivityController.MAX_ENERGY_COUNT;
         energyRecoverStartTime = 0;
         lastLevelShowVideoTutorial = -1;
 
@@ -96,7 +96,7 @@ public class BeachActivityUserModel : ActivityUserModel
         lastLevelWinCutsceneIndex = -1;
 
         // All stage awards start unclaimed.
-        _isGotPeriodAwards = new bool[3];
+        _isGotPeriodAwards = new bool[BeachActivityController.PERIOD_AMOUNT];
     }
 
     public override MTJSONObject SerializeToJson()
@@ -125,7 +125,7 @@ public class BeachActivityUserModel : ActivityUserModel
         // are omitted when the array was never created, and then load back as false.
         if (_isGotPeriodAwards != null)
         {
-            for (int i = 0; i < 3; ++i)
+            for (int i = 0; i < BeachActivityController.PERIOD_AMOUNT; ++i)
             {
                 data.Add("isGotPeriodAwards" + i, _isGotPeriodAwards[i]);
             }
@@ -158,7 +158,7 @@ public class BeachActivityUserModel : ActivityUserModel
             lastAutoShowMainUITime = data.GetLong("lastAutoShowMainUITime", 0L);
             lastLevelWinCutsceneIndex = data.GetInt("lastLevelWinCutsceneIndex", 0);
 
-            for (int i = 0; i < 3; ++i)
+            for (int i = 0; i < BeachActivityController.PERIOD_AMOUNT; ++i)
             {
                 SetIsGotPeriodAwards(i, data.GetBool("isGotPeriodAwards" + i, false));
             }
