@@ -267,7 +267,7 @@ public class FindDucksActivityController : ActivityController
                     GameObject prefab = Singleton<AssetBundleManager>.Instance.LoadAsset<GameObject>(MAP_DUCKS_PREFAB);
                     if (prefab != null)
                     {
-                        GameObject go = GameObject.Instantiate(prefab) as GameObject;
+                        GameObject.Instantiate(prefab);
                     }
                 }
 

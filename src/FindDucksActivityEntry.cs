@@ -45,7 +45,7 @@ public class FindDucksActivityEntry : ActivityEntry
             _userModel = controller.GetUserModel() as FindDucksActivityUserModel;
             if (_icon == null && controller.IsResReady)
             {
-                _icon = GameObject.Instantiate(MTUnity.Singleton<AssetBundleManager>.Instance.LoadAsset<GameObject>(FindDucksActivityController.MAP_ENTRY_PREFAB)) as GameObject;
+                _icon = GameObject.Instantiate(MTUnity.Singleton<AssetBundleManager>.Instance.LoadAsset<GameObject>(FindDucksActivityController.MAP_ENTRY_PREFAB));
                 _icon.transform.SetParent(GetContent());
                 _icon.transform.localPosition = Vector3.zero;
                 _icon.transform.localScale = Vector3.one;

@@ -228,7 +228,7 @@ public class LuckyStreakActivityController : ActivityController
                 GameObject newGO = AssetBundleManager.Instance.LoadAsset<GameObject>(MAP_CAR_PREFAB, null);
                 if (null != newGO)
                 {
-                    GameObject mapCarGO = GameObject.Instantiate(newGO) as GameObject;
+                    GameObject mapCarGO = GameObject.Instantiate(newGO);
                     mapCarGO.name = "DailyEventLuckyStreak_Map";
                     // The vehicle survives scene loads, so it must be destroyed explicitly in the
                     // shutdown branch below.

@@ -60,7 +60,7 @@ public class ToyCarRacingActivityEntry : ActivityEntry
             {
                 if (_userModel.period == 1 && _userModel.carId > 0)
                 {
-                    _icon = UnityEngine.Object.Instantiate(MTUnity.Singleton<AssetBundleManager>.Instance.LoadAsset<GameObject>("Assets/Art/AbResources/Activity/DailyEventToyCar/ToyCarEntry_Join.prefab")) as GameObject;
+                    _icon = UnityEngine.Object.Instantiate(MTUnity.Singleton<AssetBundleManager>.Instance.LoadAsset<GameObject>("Assets/Art/AbResources/Activity/DailyEventToyCar/ToyCarEntry_Join.prefab"));
                     _icon.name = "1";
                     // Cars are numbered 1 to 5, matching carId. Every spine and label starts
                     // hidden, and only the pair for the chosen car is kept for the collect
@@ -89,7 +89,7 @@ public class ToyCarRacingActivityEntry : ActivityEntry
                 }
                 else
                 {
-                    _icon = UnityEngine.Object.Instantiate(MTUnity.Singleton<AssetBundleManager>.Instance.LoadAsset<GameObject>("Assets/Art/AbResources/Activity/DailyEventToyCar/ToyCarEntry_NoJoin.prefab")) as GameObject;
+                    _icon = UnityEngine.Object.Instantiate(MTUnity.Singleton<AssetBundleManager>.Instance.LoadAsset<GameObject>("Assets/Art/AbResources/Activity/DailyEventToyCar/ToyCarEntry_NoJoin.prefab"));
                     _icon.name = "0";
                 }
                 _icon.transform.SetParent(this.GetContent());
