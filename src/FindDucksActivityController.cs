@@ -22,7 +22,7 @@ public class FindDucksActivityController : ActivityController
     /// award count (2 pending gives 7200), so UpdateDucksCountAndCheckSendAwards grants each award
     /// as a new item of one ENEGY_TIME.
     /// </summary>
-    public static SystemAwardItem ENEGY_AWARD_ITEM = new SystemAwardItem(SysteItemType.UnlimitEnergy, 0, 3600);
+    public static SystemAwardItem ENEGY_AWARD_ITEM = new SystemAwardItem(SysteItemType.UnlimitEnergy, 0, ENEGY_TIME);
     public const int ENEGY_TIME = 3600;
     /// <summary>
     /// Ducks from both level wins and map taps count toward this cap. ducksCountOneDay goes back to

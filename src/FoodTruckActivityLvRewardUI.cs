@@ -106,7 +106,7 @@ public class FoodTruckActivityLvRewardUI : MonoBehaviour
 	{
         // These must match AddFood's milestones. The pivot name uses the count, for example
         // RewardPivot9.
-        if(CurStep == 2 || CurStep == 5 || CurStep == 9 || CurStep == 15)
+        if(CurStep == 2 || CurStep == 5 || CurStep == 9 || CurStep == FoodTruckActivityController.MAX_FOOD_COUNT)
 		{
 			var awards = CurController.currAwards;
 			_rewardPivot = transform.Find(string.Format("IceCreamSpine/RewardPivot{0}", CurStep));

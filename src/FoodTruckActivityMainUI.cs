@@ -50,7 +50,7 @@ public class FoodTruckActivityMainUI : PopupPanel
             // Reaching 2, 5, 9 and 15 switches pairs one by one to their odd icon. For example, a
             // count of 7 shows icons 1, 3, 4 and 6. This code only activates icons and never hides
             // them.
-            if(currentCount >= 15)
+            if(currentCount >= FoodTruckActivityController.MAX_FOOD_COUNT)
             {
                 giftBoxIcons[1].SetActive(true);
                 giftBoxIcons[3].SetActive(true);

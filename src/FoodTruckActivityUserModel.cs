@@ -17,7 +17,7 @@ public class FoodTruckActivityUserModel : ActivityUserModel
     {
         lastFoodCount = foodCount;
         // The cap matches the 16 progress bar positions. At 15, both fields stay 15.
-        foodCount = System.Math.Min(15, foodCount + 1);
+        foodCount = System.Math.Min(FoodTruckActivityController.MAX_FOOD_COUNT, foodCount + 1);
     }
     public override void Reset()
     {

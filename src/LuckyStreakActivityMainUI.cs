@@ -83,7 +83,7 @@ public class LuckyStreakActivityMainUI : PopupPanel
             {
                 // Streaks above 6 stay on the sixth gift. A streak of 9 uses index 5, so
                 // streakGifts needs at least min(streak, 6) entries.
-                highlight.SetParent(streakGifts[Mathf.Min(_userModel.streakCount, 6) - 1]);
+                highlight.SetParent(streakGifts[Mathf.Min(_userModel.streakCount, LuckyStreakActivityController.MAX_STREAK_COUNT) - 1]);
                 highlight.anchoredPosition = new Vector2(14f, 0f);
             }
         }

@@ -70,9 +70,9 @@ public class ToyCarRacingActivityMainUI : PopupPanel
             giftNums[i].text = _userModel.personalAwardConfs[i].score.ToString();
             // awardsGotLog value 2 shows the tick, 1 loops "strike", and any other value stays
             // "still1".
-            giftChecks[i].SetActive(_userModel.awardsGotLog[i] == 2);
+            giftChecks[i].SetActive(_userModel.awardsGotLog[i] == ToyCarRacingActivityUserModel.GotLogStatus.GotFinished);
 
-            if(_userModel.awardsGotLog[i] == 1)
+            if(_userModel.awardsGotLog[i] == ToyCarRacingActivityUserModel.GotLogStatus.Got)
             {
                 giftBoxes[i].AnimationState.SetAnimation(0, "strike", true);
             }
