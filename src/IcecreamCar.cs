@@ -185,10 +185,10 @@ public class IcecreamCar : MonoBehaviour
               }
 
               // The entries are language keys and the array must not be empty.
-              var sbub = sBubbleContex[UnityEngine.Random.Range(0, sBubbleContex.Length)];
+              var bubbleKey = sBubbleContex[UnityEngine.Random.Range(0, sBubbleContex.Length)];
               if (bubble != null)
               {
-                  bubble.Speak(0, LangConfig.Current.GetLangByKey(sbub), true, false);
+                  bubble.Speak(0, LangConfig.Current.GetLangByKey(bubbleKey), true, false);
               }
               else
               {
@@ -269,8 +269,8 @@ public class IcecreamCar : MonoBehaviour
             }
 
             var freezeC = GetFreezeCuststoms();
-            int to = UnityEngine.Random.Range(0, freezeC.Count);
-            var boy = freezeC[to];
+            int randomIndex = UnityEngine.Random.Range(0, freezeC.Count);
+            var boy = freezeC[randomIndex];
             boy.gameObject.SetActive(true);
             boy.Init(WaitPoints[i]);
             _count--;
@@ -290,8 +290,8 @@ public class IcecreamCar : MonoBehaviour
                 continue;
             }
             var freezeC = GetFreezeCuststoms();
-            int to = UnityEngine.Random.Range(0, freezeC.Count);
-            var boy = freezeC[to];
+            int randomIndex = UnityEngine.Random.Range(0, freezeC.Count);
+            var boy = freezeC[randomIndex];
             boy.gameObject.SetActive(true);
             boy.Init(WaitPoints[i]);
             break;

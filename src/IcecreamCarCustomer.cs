@@ -26,8 +26,8 @@ public class IcecreamCarCustomer : MonoBehaviour
 
     public float speed = 26;
 
-    SkeletonAnimation dataAsset;
-    SkeletonAnimation dataBeiAsset;
+    SkeletonAnimation frontSpine;
+    SkeletonAnimation backSpine;
     /// <summary>
     /// Points at whichever of the two skeletons was shown last. It is null until the first
     /// animation plays.
@@ -44,17 +44,17 @@ public class IcecreamCarCustomer : MonoBehaviour
     {
         this.state = ECustomerState.Freeze;
 
-        this.dataAsset = transform.Find("SpineZheng").GetComponent<SkeletonAnimation>();
-        this.dataBeiAsset = transform.Find("SpineBei").GetComponent<SkeletonAnimation>();
+        this.frontSpine = transform.Find("SpineZheng").GetComponent<SkeletonAnimation>();
+        this.backSpine = transform.Find("SpineBei").GetComponent<SkeletonAnimation>();
 
-        this.dataAsset.CheckEnable(false);
-        this.dataBeiAsset.CheckEnable(false);
+        this.frontSpine.CheckEnable(false);
+        this.backSpine.CheckEnable(false);
     }
 
     void Start()
     {
-        // DeliverIceCream plays on dataBeiAsset, so its completion there sends the customer home.
-        this.dataBeiAsset.AnimationState.Complete += delegate (TrackEntry trackEntry)
+        // DeliverIceCream plays on backSpine, so its completion there sends the customer home.
+        this.backSpine.AnimationState.Complete += delegate (TrackEntry trackEntry)
         {
             if (trackEntry.Animation.Name == this.deliverAnim)
             {
@@ -223,7 +223,7 @@ public class IcecreamCarCustomer : MonoBehaviour
 
     /// <summary>
     /// A null or empty clip stops the current skeleton. bei picks the skeleton, and an X scale of
-    /// -1 mirrors it. dir only changes walkWithIceAnim on dataAsset.
+    /// -1 mirrors it. dir only changes walkWithIceAnim on frontSpine.
     /// </summary>
     void PlayAnimation(string clipName, bool bei, bool dir)
     {
@@ -239,9 +239,9 @@ public class IcecreamCarCustomer : MonoBehaviour
 
         if (bei)
         {
-            spine = this.dataBeiAsset;
+            spine = this.backSpine;
             spine.gameObject.SetActive(true);
-            this.dataAsset.gameObject.SetActive(false);
+            this.frontSpine.gameObject.SetActive(false);
             if (clipName == deliverAnim || clipName == idleAnim)
             {
                 spine.transform.localScale = new Vector3(-1, 1, 1);
@@ -253,9 +253,9 @@ public class IcecreamCarCustomer : MonoBehaviour
         }
         else
         {
-            spine = this.dataAsset;
+            spine = this.frontSpine;
             spine.gameObject.SetActive(true);
-            this.dataBeiAsset.gameObject.SetActive(false);
+            this.backSpine.gameObject.SetActive(false);
             if (clipName == deliverAnim || clipName == idleAnim)
             {
                 spine.transform.localScale = new Vector3(-1, 1, 1);
