@@ -225,10 +225,10 @@ public class LuckyStreakActivityController : ActivityController
             //create car
             if (null == _mapCar && IsResReady)
             {
-                GameObject newGO = AssetBundleManager.Instance.LoadAsset<GameObject>(MAP_CAR_PREFAB, null);
-                if (null != newGO)
+                GameObject prefab = AssetBundleManager.Instance.LoadAsset<GameObject>(MAP_CAR_PREFAB, null);
+                if (null != prefab)
                 {
-                    GameObject mapCarGO = GameObject.Instantiate(newGO);
+                    GameObject mapCarGO = GameObject.Instantiate(prefab);
                     mapCarGO.name = "DailyEventLuckyStreak_Map";
                     // The vehicle survives scene loads, so it must be destroyed explicitly in the
                     // shutdown branch below.

@@ -48,10 +48,10 @@ public class LuckyStreakActivityEntry : ActivityEntry
             _userModel = _controller.GetUserModel() as LuckyStreakActivityUserModel;
             if (null == icon && _controller.IsResReady)
             {
-                GameObject newObj = AssetBundleManager.Instance.LoadAsset<GameObject>(LuckyStreakActivityController.ICON_PREFAB, null);
-                if (null != newObj)
+                GameObject prefab = AssetBundleManager.Instance.LoadAsset<GameObject>(LuckyStreakActivityController.ICON_PREFAB, null);
+                if (null != prefab)
                 {
-                    icon = GameObject.Instantiate(newObj).GetComponent<RectTransform>();
+                    icon = GameObject.Instantiate(prefab).GetComponent<RectTransform>();
                     icon.SetParent(GetContent());
                     icon.anchoredPosition3D = Vector3.zero;
                     icon.localEulerAngles = Vector3.zero;

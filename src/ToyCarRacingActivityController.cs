@@ -452,10 +452,10 @@ public class ToyCarRacingActivityController : ActivityController
                     HopEnvStatus status = HopEnvController.Current.Status;
                     if (ToyCarRacingActivityMapController.Instance == null)
                     {
-                        GameObject mapCarBundle = Singleton<AssetBundleManager>.Instance.LoadAsset<GameObject>(MAP_CAR_PREFAB);
-                        if (mapCarBundle != null)
+                        GameObject mapCarPrefab = Singleton<AssetBundleManager>.Instance.LoadAsset<GameObject>(MAP_CAR_PREFAB);
+                        if (mapCarPrefab != null)
                         {
-                            GameObject.Instantiate(mapCarBundle);
+                            GameObject.Instantiate(mapCarPrefab);
                         }
 
                         if (ToyCarRacingActivityMapController.Instance != null)
@@ -661,14 +661,14 @@ public class ToyCarRacingActivityController : ActivityController
                     foreach (SystemAwardItem item in _userModel.personalAwardConfs[i].awards)
                     {
                         bool hasThisItem = false;
-                        foreach (SystemAwardItem item1 in awards)
+                        foreach (SystemAwardItem mergedItem in awards)
                         {
                             // Items of the same type and subType are summed. Example: 50 diamonds
                             // from tier 1 and 100 from tier 2 give one entry of 150. The list
                             // holds copies, so += never changes the config items.
-                            if (item1.type == item.type && item1.subType == item.subType)
+                            if (mergedItem.type == item.type && mergedItem.subType == item.subType)
                             {
-                                item1.num += item.num;
+                                mergedItem.num += item.num;
                                 hasThisItem = true;
                             }
                         }
