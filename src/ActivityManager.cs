@@ -58,7 +58,7 @@ public class ActivityManager : MTUnity.Singleton<ActivityManager>, IOrderAction 
 
     private void OnEnteredMapScene()
     {
-        if (GameManager.Instance.User.CurrentMap == 0 || GameManager.Instance.User.CurrentMap == MapType.Island) // other scene refresh will cause double refresh.
+        if (GameManager.Instance.User.CurrentMap == MapType.House || GameManager.Instance.User.CurrentMap == MapType.Island) // other scene refresh will cause double refresh.
             RequestActivityList();
 
         foreach(KeyValuePair<ActivityType, IActivityController> item in Controllers){
