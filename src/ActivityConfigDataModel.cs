@@ -53,8 +53,8 @@ public class ActivityConfigDataModel
         // A missing or empty file leaves Data unchanged.
         if (bytes != null && bytes.Length > 0)
         {
-            string buttons = System.Text.Encoding.Default.GetString(bytes);
-            Data = StringUtil.DeserializeFromStringToMTJson(buttons);
+            string text = System.Text.Encoding.Default.GetString(bytes);
+            Data = StringUtil.DeserializeFromStringToMTJson(text);
         }
 
         // Falls back to an empty list so Data is never null after loading.

@@ -707,10 +707,10 @@ public class ActivityManager : MTUnity.Singleton<ActivityManager>, IOrderAction 
         MTJSONObject controllerJsonData = null;
         if(_confDataModel.Data != null && _userDataModel.Data != null) {
             List<MTJSONObject> confList = _confDataModel.Data.list;
-            MTJSONObject confDataModel = _userDataModel.Data;
+            MTJSONObject userData = _userDataModel.Data;
             foreach(MTJSONObject item in confList) {
                 if(item.GetString("type", string.Empty) == type.ToString()){
-                    MTJSONObject data = confDataModel.Get(item.GetInt("activityID", 0).ToString());
+                    MTJSONObject data = userData.Get(item.GetInt("activityID", 0).ToString());
                     if(data != null && data.GetBool("isClosed", false) && 
                         data.GetBool("isOpenCutsceneTriggered", false)) {
                         if(activityConfig == null) {

@@ -189,10 +189,10 @@ public class PromotionAmazonGift : IPromotion
             if (lastDate != today)
             {
                 // Get panel
-                bool op = PopupPanelManager.Current.ShowAmazonGiftBox(CurrentGift, "AutoPop", true);
+                bool shown = PopupPanelManager.Current.ShowAmazonGiftBox(CurrentGift, "AutoPop", true);
                 // The date is saved only when the box really opened, so a failed show is retried
                 // at the next check.
-                if (op)
+                if (shown)
                 {
                     PlayerPrefs.SetString(DATA_KEY_LAST_AUTO_POPUP_DATE, today);
                     PlayerPrefs.Save();
