@@ -204,12 +204,11 @@ public class ActivityManager : MTUnity.Singleton<ActivityManager>, IOrderAction 
         {
             return a.GetInt("activityID", 0).CompareTo(b.GetInt("activityID", 0));
         });
-        System.Type type = typeof(ActivityType);
         foreach (MTJSONObject item in orgActivityIDs)
         {
             // Type strings that are not ActivityType members are ignored.
             if (!System.Enum.IsDefined(typeof(ActivityType), item.GetString("type", string.Empty))) continue;
-            ActivityType activityType = (ActivityType)System.Enum.Parse(type, item.GetString("type", string.Empty));
+            ActivityType activityType = (ActivityType)System.Enum.Parse(typeof(ActivityType), item.GetString("type", string.Empty));
             int activityID = item.GetInt("activityID", 0);
             if (activityIDs.ContainsKey(activityType))
                 activityIDs[activityType] = activityID;
