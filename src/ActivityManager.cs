@@ -58,7 +58,7 @@ public class ActivityManager : MTUnity.Singleton<ActivityManager>, IOrderAction 
 
     private void OnEnteredMapScene()
     {
-        if (GameManager.Instance.User.CurrentMap == 0 || GameManager.Instance.User.CurrentMap == MapType.Island) // other scene refresh will cause double refresh.
+        if (GameManager.Instance.User.CurrentMap == MapType.House || GameManager.Instance.User.CurrentMap == MapType.Island) // other scene refresh will cause double refresh.
             RequestActivityList();
 
         foreach(KeyValuePair<ActivityType, IActivityController> item in Controllers){
@@ -204,12 +204,11 @@ public class ActivityManager : MTUnity.Singleton<ActivityManager>, IOrderAction 
         {
             return a.GetInt("activityID", 0).CompareTo(b.GetInt("activityID", 0));
         });
-        System.Type type = typeof(ActivityType);
         foreach (MTJSONObject item in orgActivityIDs)
         {
             // Type strings that are not ActivityType members are ignored.
             if (!System.Enum.IsDefined(typeof(ActivityType), item.GetString("type", string.Empty))) continue;
-            ActivityType activityType = (ActivityType)System.Enum.Parse(type, item.GetString("type", string.Empty));
+            ActivityType activityType = (ActivityType)System.Enum.Parse(typeof(ActivityType), item.GetString("type", string.Empty));
             int activityID = item.GetInt("activityID", 0);
             if (activityIDs.ContainsKey(activityType))
                 activityIDs[activityType] = activityID;
@@ -707,10 +706,10 @@ public class ActivityManager : MTUnity.Singleton<ActivityManager>, IOrderAction 
         MTJSONObject controllerJsonData = null;
         if(_confDataModel.Data != null && _userDataModel.Data != null) {
             List<MTJSONObject> confList = _confDataModel.Data.list;
-            MTJSONObject confDataModel = _userDataModel.Data;
+            MTJSONObject userData = _userDataModel.Data;
             foreach(MTJSONObject item in confList) {
                 if(item.GetString("type", string.Empty) == type.ToString()){
-                    MTJSONObject data = confDataModel.Get(item.GetInt("activityID", 0).ToString());
+                    MTJSONObject data = userData.Get(item.GetInt("activityID", 0).ToString());
                     if(data != null && data.GetBool("isClosed", false) && 
                         data.GetBool("isOpenCutsceneTriggered", false)) {
                         if(activityConfig == null) {
