@@ -32,10 +32,9 @@ public class HopPoolsManager : GameObjectPoolManager
                 break;
             case PoolPlace.Map:
                 {
-                    PoolObjConfig[] config = GetConfig(_curPlace);
-                    foreach (PoolObjConfig t in config)
+                    foreach (PoolObjConfig config in GetConfig(_curPlace))
                     {
-                        t.countReal = t.countConfig;
+                        config.countReal = config.countConfig;
                     }
                 }
                 break;
