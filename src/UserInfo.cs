@@ -193,26 +193,26 @@ public class UserInfo : MonoBehaviour, UICacheInfo {
         bool oldHeart = _currShowHeart;
         bool oldGold = _currShowGold;
         bool oldStar = _currShowStar;
-        UserInfoParams params1 = _paramses.Count > 0 ? _paramses[_paramses.Count - 1] : _baseParams;
+        UserInfoParams currParams = _paramses.Count > 0 ? _paramses[_paramses.Count - 1] : _baseParams;
 
         _currShowHeart = _propertyParams.showHeart;
         _currShowGold = _propertyParams.showGold;
         _currShowStar = _propertyParams.showStar;
 
-        bool oldShowHeartPlus = false;
-        bool oldShowGoldPlus = false;
-        if (params1 != null)
+        bool showHeartPlus = false;
+        bool showGoldPlus = false;
+        if (currParams != null)
         {
-            _currShowHeart = _currShowHeart || params1.showHeart;
-            _currShowGold = _currShowGold || params1.showGold;
-            _currShowStar = _currShowStar || params1.showStar;
-            oldShowHeartPlus = params1.showHeartPlus;
-            oldShowGoldPlus = params1.showGoldPlus;
+            _currShowHeart = _currShowHeart || currParams.showHeart;
+            _currShowGold = _currShowGold || currParams.showGold;
+            _currShowStar = _currShowStar || currParams.showStar;
+            showHeartPlus = currParams.showHeartPlus;
+            showGoldPlus = currParams.showGoldPlus;
         }
 
-        energyPropertyView.OnPramasChanged(oldShowHeartPlus, _currShowHeart, oldHeart);
+        energyPropertyView.OnPramasChanged(showHeartPlus, _currShowHeart, oldHeart);
 
-        goldPlusView.gameObject.SetActive(oldShowGoldPlus);
+        goldPlusView.gameObject.SetActive(showGoldPlus);
         // Show and hide animations run only on a change. While gold stays visible, only its
         // selectability is refreshed.
         if (oldGold != _currShowGold)
@@ -227,7 +227,7 @@ public class UserInfo : MonoBehaviour, UICacheInfo {
             }
         } else if (_currShowGold)
         {
-            goldView.SetSelectable(oldShowGoldPlus);
+            goldView.SetSelectable(showGoldPlus);
         }
         if (oldStar != _currShowStar)
         {
