@@ -263,10 +263,9 @@ public class UserInfo : MonoBehaviour, UICacheInfo {
     public Vector3 GetViewPos(GameObject view, Transform relativeTo = null)
     {
         Vector3 pos = new Vector3(0, 0, 0);
-        GameObject go = view;
-        if (go != null)
+        if (view != null)
         {
-            pos = go.transform.position;
+            pos = view.transform.position;
         }
         if (relativeTo != null)
         {
@@ -341,8 +340,8 @@ public class UserInfo : MonoBehaviour, UICacheInfo {
             int second = 0;
             if (time >= 60)
             {
-                minute = (int)System.Math.Floor((double)(time / 60));
-                time = (int)System.Math.Floor((double)(time % 60));
+                minute = time / 60;
+                time = time % 60;
             }
             second = time;
             if (minute > 9)
