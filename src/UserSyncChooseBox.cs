@@ -140,8 +140,6 @@ public class UserSyncChooseBox : PopupPanel
         _data = _popupPanelAnimInfo.data as UserSyncChooseBoxData;
         UserModel.UpdateJson(_data.serverJS, UserDataDeserializeType.ServerOverride);
 
-		LangConfig lang = LangConfig.Current;
-
         serverLevelNum.text = _data.serverJS.Get("levelStatus").GetInt("level").ToString();
 
         serverGoldNum.text = _data.serverJS.GetInt("cash").ToString();

@@ -23,7 +23,6 @@ public class UserSyncConfirmBox : PopupPanel
     protected override void Awake()
     {
 
-		LangConfig lang = LangConfig.Current;
         okButton.interactable = false;
         base.Awake();
     }
