@@ -157,7 +157,7 @@ public class OpenGiftView : PopupPanel
 		base.OnShowEffectStart();
 
         _itemsQueue.Clear();
-        List<SystemAwardItem> shopingItems = new List<SystemAwardItem>();
+        List<SystemAwardItem> otherItems = new List<SystemAwardItem>();
         List<SystemAwardItem> skinItems = new List<SystemAwardItem>();
         // Skins are split out so each one is shown alone, after the other awards.
         for (int i = 0; i < this._data.awards.Count; i++)
@@ -168,14 +168,14 @@ public class OpenGiftView : PopupPanel
             }
             else
             {
-                shopingItems.Add(this._data.awards[i]);
+                otherItems.Add(this._data.awards[i]);
             }
         }
-        if (shopingItems.Count > 0)
+        if (otherItems.Count > 0)
         {
             // Energy and unlimited energy go first, then diamonds; all others compare equal.
             // List.Sort is not stable, so their order may change.
-            shopingItems.Sort(delegate(SystemAwardItem item1, SystemAwardItem item2)
+            otherItems.Sort(delegate(SystemAwardItem item1, SystemAwardItem item2)
             {
                 if (item1.type == SysteItemType.Energy || item1.type == SysteItemType.UnlimitEnergy)
                 {
@@ -195,7 +195,7 @@ public class OpenGiftView : PopupPanel
                 }
                 return 0;
             });
-            this._itemsQueue.Enqueue(shopingItems);
+            this._itemsQueue.Enqueue(otherItems);
         }
         foreach (SystemAwardItem skinItem in skinItems)
         {
