@@ -8,8 +8,8 @@ using Xunit;
 public class PromotionTests : TestEnv
 {
     private const string Ducks = "{\"activities\":[{\"activityID\":301,\"type\":\"DailyEvent_Ducks\",\"startAt\":1700000000,\"endAt\":1893585600,\"duration\":1440}]}";
-    private const long T = 1893499200;
-    private static readonly DateTime Now = DateTimeOffset.FromUnixTimeSeconds(T).UtcDateTime;
+    private const long NowSeconds = 1893499200;
+    private static readonly DateTime Now = DateTimeOffset.FromUnixTimeSeconds(NowSeconds).UtcDateTime;
     private static PromotionDaily Daily { get { return PromotionDaily.Instance; } }
 
     public PromotionTests()
@@ -28,7 +28,7 @@ public class PromotionTests : TestEnv
     private void Start(int cash = 120, int days = 5, int level = 15, string more = "", string server = "{\"activities\":[]}")
     {
         TimeUtil.SetNowForTest(Now);
-        File.WriteAllText(Path.Combine(DataPath, "user.json"), "{\"cash\":" + cash + ",\"levelStatus\":{\"level\":" + level + "},\"installTime\":" + (T - days * 86400) + more + "}");
+        File.WriteAllText(Path.Combine(DataPath, "user.json"), "{\"cash\":" + cash + ",\"levelStatus\":{\"level\":" + level + "},\"installTime\":" + (NowSeconds - days * 86400) + more + "}");
         UseServerData(server);
         StartGame();
         RunFrames(20);
@@ -99,7 +99,7 @@ public class PromotionTests : TestEnv
         TimeUtil.SetNowForTest(Now.AddSeconds(1000));
         Pay(Daily.CurrentGift.iapId, paid);
         Assert.Equal(paid, Daily.CurrentGift == null);
-        Assert.Equal(T + 21600 - (paid ? 6200 : 0), Daily.SerializeToJson(UserDataSerializeType.Local).GetLong("DiamondGift_NextGiftTime"));
+        Assert.Equal(NowSeconds + 21600 - (paid ? 6200 : 0), Daily.SerializeToJson(UserDataSerializeType.Local).GetLong("DiamondGift_NextGiftTime"));
     }
 
     [Theory]

@@ -19,8 +19,8 @@ public class RewardBoxTests : TestEnv
         UseServerData("{\"activities\":[{\"activityID\":201,\"type\":\"DailyEvent_Balloon_A\",\"startAt\":1700000000,\"endAt\":4102444800,\"duration\":1440,\"task\":\"\"}],\"robots\":[{\"name\":\"Anna\",\"headIcon\":\"k5_portrait\",\"score\":12}]}");
         StartGame().SaveData();
         EngineHost.Reset();
-        string user = Path.Combine(DataPath, "user.json");
-        File.WriteAllText(user, File.ReadAllText(user).Replace("\"period\":0", "\"period\":2").Replace("\"bombCount\":0", "\"bombCount\":35").Replace("\"hasGotBaseAwards\":false", "\"hasGotBaseAwards\":true"));
+        string userFile = Path.Combine(DataPath, "user.json");
+        File.WriteAllText(userFile, File.ReadAllText(userFile).Replace("\"period\":0", "\"period\":2").Replace("\"bombCount\":0", "\"bombCount\":35").Replace("\"hasGotBaseAwards\":false", "\"hasGotBaseAwards\":true"));
         UseServerData("{\"activities\":[]}");
 
         int cash = StartGame().User.Cash;

@@ -185,11 +185,11 @@ public class TimedActivityTests : TestEnv
         StartGame();
         MTJSONObject saved = MTJSONObject.CreateDict(), confs = MTJSONObject.CreateList();
         // id, startAt, closed, triggered: 3 wins (latest start among closed, triggered ones, then higher id).
-        foreach (string a in new[] { "9,100,true,true", "2,200,true,true", "3,200,true,true", "4,300,true,false", "5,400,false,true" })
+        foreach (string row in new[] { "9,100,true,true", "2,200,true,true", "3,200,true,true", "4,300,true,false", "5,400,false,true" })
         {
-            string[] f = a.Split(',');
-            confs.Add(MTJSON.Deserialize("{\"activityID\":" + f[0] + ",\"type\":\"Apple_Feature_0801\",\"startAt\":" + f[1] + "}", true));
-            saved.Add(f[0], MTJSON.Deserialize("{\"timeLeft\":" + f[0] + ",\"isClosed\":" + f[2] + ",\"isOpenCutsceneTriggered\":" + f[3] + "}", true));
+            string[] fields = row.Split(',');
+            confs.Add(MTJSON.Deserialize("{\"activityID\":" + fields[0] + ",\"type\":\"Apple_Feature_0801\",\"startAt\":" + fields[1] + "}", true));
+            saved.Add(fields[0], MTJSON.Deserialize("{\"timeLeft\":" + fields[0] + ",\"isClosed\":" + fields[2] + ",\"isOpenCutsceneTriggered\":" + fields[3] + "}", true));
         }
         Manager.GetActivityConfigDataModel().Data = confs;
         Manager.GetActivityUserModel().Data = saved;

@@ -20,11 +20,11 @@ public class ToyCarEventTests : TestEnv
         UseServerData(Race);
         StartGame().SaveData();
         EngineHost.Reset();
-        string user = Path.Combine(DataPath, "user.json");
-        string text = File.ReadAllText(user);
+        string userFile = Path.Combine(DataPath, "user.json");
+        string text = File.ReadAllText(userFile);
         for (int i = 0; i < edits.Length; i += 2)
             text = text.Replace(edits[i], edits[i + 1]);
-        File.WriteAllText(user, text);
+        File.WriteAllText(userFile, text);
         UseServerData(server);
         MTUnity.EventManager.RegisterEvent<CinemaDirector.Cutscene, CutsceneStartType>(CutsceneManager.CutsceneFinishEvent, (c, t) => _cutscenes.Add(c.name));
         return StartGame();
