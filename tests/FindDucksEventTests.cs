@@ -90,9 +90,9 @@ public class FindDucksEventTests : TestEnv
     {
         Start();
         _model.ducksCount = 4;
-        _model.ducksCountOneDay = 119;
+        _model.ducksCountOneDay = FindDucksActivityController.MAX_DUCK_COUNT_ONE_DAY - 1;
         Tap(2);
-        Assert.Equal(new[] { 120, 5, 1, 0 }, new[] { _model.ducksCountOneDay, _model.ducksCount, Count("TrackGetDuck(1, 1, 301)"), Count("found all the ducks") });
+        Assert.Equal(new[] { FindDucksActivityController.MAX_DUCK_COUNT_ONE_DAY, 5, 1, 0 }, new[] { _model.ducksCountOneDay, _model.ducksCount, Count("TrackGetDuck(1, 1, 301)"), Count("found all the ducks") });
         Close("FindDucksActivityMapEnegyUI");
         RunFrames(20);
         Assert.Equal(1, Count("found all the ducks"));

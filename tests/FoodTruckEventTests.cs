@@ -102,8 +102,8 @@ public class FoodTruckEventTests : TestEnv
         game.GotoMapScene();
         RunFrames(20);
         Win(game);
-        Assert.Equal(count == 15 ? ActivityStatus.Closed : ActivityStatus.Started, Controller.GetActivityStatus());
-        Assert.Equal(System.Math.Min(15, count + 1), Model.foodCount);
+        Assert.Equal(count == FoodTruckActivityController.MAX_FOOD_COUNT ? ActivityStatus.Closed : ActivityStatus.Started, Controller.GetActivityStatus());
+        Assert.Equal(System.Math.Min(FoodTruckActivityController.MAX_FOOD_COUNT, count + 1), Model.foodCount);
         Assert.Equal(cash, game.User.Cash);
     }
 
