@@ -841,17 +841,17 @@ namespace UnityEngine
                     c.m_Stack.Pop();
                     continue;
                 }
-                object y = top.Current;
-                if (y is IEnumerator nested)
+                object yielded = top.Current;
+                if (yielded is IEnumerator nested)
                 {
                     c.m_Stack.Push(nested);
                     continue;
                 }
-                WaitForSeconds w = y as WaitForSeconds;
-                c.m_WaitsForSeconds = w != null;
-                if (w != null)
+                WaitForSeconds wait = yielded as WaitForSeconds;
+                c.m_WaitsForSeconds = wait != null;
+                if (wait != null)
                 {
-                    c.m_ResumeTime = Time.s_Time + w.m_Seconds;
+                    c.m_ResumeTime = Time.s_Time + wait.m_Seconds;
                 }
                 else
                 {
